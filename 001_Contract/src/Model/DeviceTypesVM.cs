@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.Linq;
+using Contract.Interface;
+using Contract.ViewModel;
+using Contract.Resources;
+
+namespace Contract.Model
+{
+    public partial class  DeviceTypesVM: BaseVM
+    {
+        /// <summary>
+        /// Raising this number makes the next UpdateData call on each installation rewrite the
+        /// standard catalogue, because only an exact match with the stored version skips the
+        /// rewrite.
+        /// </summary>
+        int CurrentDBVersion = 5;
+
+        public DeviceTypesVM(IWifiControllerService wifiControllerService, ITowerRepository repository)
+            : base(wifiControllerService, repository)
+        {
+        }
+
+        /// <summary>
+        /// Both methods reach storage through the static BaseVM.Repository, so an instance built
+        /// here works only once that repository has been set elsewhere.
+        /// </summary>
+        public DeviceTypesVM()
+        {
+
+        }
+
+        public IEnumerable<CapabilityTypeM> CababilityTypes { get; private set; }
+        public IEnumerable<CapabilityTypeAttributeM> CababilityTypeAttributes { get; private set; }
+        public IEnumerable<LogicalDeviceTypeM> LogicalDeviceTypes { get; set; }
+        public IEnumerable<LogicalDeviceTypeControlM> LogicalDeviceTypeControls { get; set; }
+        public IEnumerable<LogicalDeviceTypeControlAttributeM> LogicalDeviceTypeControlAttributes { get; set; }
+        public IEnumerable<LogicalDeviceTypeControlCapabilityM> LogicalDeviceTypeControlCapabilities { get; set; }
+        public IEnumerable<LogicalDeviceTypeAttributeM> LogicalDeviceTypeAttributes { get; set; }
+        public IEnumerable<LogicalDeviceTypeStateM> LogicalDeviceTypeStates { get; set; }
+        public IEnumerable<LogicalDeviceTypeStateAttributeValueM> LogicalDeviceTypeStateAttributeValues { get; set; }
+        /// <summary>
+        /// Static, so every instance and every caller shares this one array.
+        /// </summary>
+        public static LogicalDeviceCategoryM[] LogicalDeviceCategories;
+        static CapabilityTypeM[] StandardCapabilitiesTypes;
+        static CapabilityTypeTuningM[] StandardCapabilityTypeTunings;
+        static CapabilityTypeAttributeM[] StandardCapabilityTypeAttributes;
+        static LogicalDeviceTypeM[] StandardLogicalDeviceTypes;
+        static LogicalDeviceTypeControlM[] StandardLogicalDeviceTypeControls;
+        static LogicalDeviceTypeControlAttributeM[] StandardLogicalDeviceTypeControlAttributes;
+        static LogicalDeviceTypeControlCapabilityM[] StandardLogicalDeviceTypeControlCapabilities;
+        static LogicalDeviceTypeAttributeM[] StandardLogicalDeviceTypeAttributes;
+        static LogicalDeviceTypeStateM[] StandardLogicalDeviceTypeStates;
+        static LogicalDeviceTypeStateTransitionM[] StandardLogicalDeviceTypeStateTransitions;
+        static LogicalDeviceTypeStateAttributeValueM[] StandardLogicalDeviceTypeStateAttributeValues;
+        static LogicalDeviceTypeAttachmentM[] StandardLogicalDeviceTypeAttachmentValues;
+        static LogicalDeviceTypeStateConnectM[] StandardLogicalDeviceTypeStateConnectValues;
+
+        /// <summary>
+        /// Reads each catalogue table into an array, so each repository query runs once here.
+        /// </summary>
+        public void UpdateView()
+        {
+            var capabilityTypes = BaseVM.Repository.GetCapabilityTypes().ToArray();
+            var capabilityTypeTunings = BaseVM.Repository.GetCapabilityTypeTunings().ToArray();
+            var capabilityTypeAttributes = BaseVM.Repository.GetCababilityTypeAttributes().ToArray();
+            var logicalDeviceTypes = BaseVM.Repository.GetLogicalDeviceTypes().ToArray();
+            var logicalDeviceTypeControls = BaseVM.Repository.GetLogicalDeviceTypeControls().ToArray();
+            var logicalDeviceTypeControlAttributes = BaseVM.Repository.GetLogicalDeviceTypeControlAttributes().ToArray();
+            var logicalDeviceTypeControlCapabilities = BaseVM.Repository.GetLogicalDeviceTypeControlCapabilities().ToArray();
+            var logicalDeviceTypeAttributes = BaseVM.Repository.GetLogicalDeviceTypeAttributes().ToArray();
+            var logicalDeviceTypeStates = BaseVM.Repository.GetLogicalDeviceTypeStates().ToArray();
+        }
+        
+
+        /// <summary>
+        /// Writes the built-in catalogue when the stored version is missing or differs from
+        /// CurrentDBVersion.
+        /// </summary>
+        public void UpdateData()
+        {
+            int? InstallationVersion = BaseVM.Repository.GetInstallationVersion();
+            // A null version means nothing has been recorded yet and falls through to the write.
+            // Because the test is equality, a stored version that is higher also triggers the
+            // rewrite.
+            if (InstallationVersion != null && InstallationVersion == CurrentDBVersion)
+                return;
+
+            // The version is recorded before any catalogue rows are written. If a later create
+            // call throws, the next run still sees the current version and returns early, leaving
+            // the catalogue partly written.
+            BaseVM.Repository.UpdateInstallationVersion(CurrentDBVersion);
+
+            // Capability tables are written first, then logical device types, then their controls,
+            // attributes, states and transitions. Keep new tables in this order of dependency.
+            BaseVM.Repository.CreateCapabilityTypes(StandardCapabilitiesTypes);
+            BaseVM.Repository.CreateCapabilityTypeTunings(StandardCapabilityTypeTunings);
+            BaseVM.Repository.CreateCapabilityTypeAttributes(StandardCapabilityTypeAttributes);
+            
+            BaseVM.Repository.CreateLogicalDeviceTypes(StandardLogicalDeviceTypes);
+            BaseVM.Repository.CreateLogicalDeviceTypeControls(StandardLogicalDeviceTypeControls);
+            BaseVM.Repository.CreateLogicalDeviceTypeControlAttributes(StandardLogicalDeviceTypeControlAttributes);
+            BaseVM.Repository.CreateLogicalDeviceTypeControlCapabilities(StandardLogicalDeviceTypeControlCapabilities);
+            BaseVM.Repository.CreateLogicalDeviceTypeAttributes(StandardLogicalDeviceTypeAttributes);
+            BaseVM.Repository.CreateLogicalDeviceTypeStates(StandardLogicalDeviceTypeStates);
+            BaseVM.Repository.CreateLogicalDeviceTypeStateTransitions(StandardLogicalDeviceTypeStateTransitions);
+            BaseVM.Repository.CreateLogicalDeviceTypeStateAttributeValues(StandardLogicalDeviceTypeStateAttributeValues);
+            BaseVM.Repository.CreateLogicalDeviceTypeAttachmentValues(StandardLogicalDeviceTypeAttachmentValues);
+            BaseVM.Repository.CreateLogicalDeviceTypeStateConnectValues(StandardLogicalDeviceTypeStateConnectValues);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Contract.Model
+{
+    /// <summary>
+    /// Stored feature placed on a region map, which may be locked.
+    /// </summary>
+    public class FeatureM
+    {
+        public int FeatureId { get; set; }
+        public int RegionMapId { get; set; }
+        public bool Locked { get; set; }
+    }
+}

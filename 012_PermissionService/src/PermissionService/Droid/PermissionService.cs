@@ -1,0 +1,44 @@
+using Android.Content;
+using Android.OS;
+using System;
+using Android.App;
+using Android.Content.PM;
+using Android.Support.V4.App;
+using Android.Support.V4.Content;
+using Android.Util;
+using Android.Views;
+using Android;
+
+namespace PermissionService.Droid
+{
+    public class PermissionService: Contract.Interface.IPermissionService
+    {
+        /// <summary>
+        /// Only DeleteFile is handled; any other permission value falls through and returns false.
+        /// </summary>
+        public bool GetPermission(Contract.Enum.Permission permission)
+        {
+            switch (permission)
+            {
+                case Contract.Enum.Permission.DeleteFile:
+                    const string readPermission = Manifest.Permission.WriteExternalStorage;
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.M &&
+                        Application.Context.CheckSelfPermission(readPermission) !=
+                        Android.Content.PM.Permission.Granted)
+                    {
+                        if (Application.Context.CheckSelfPermission(readPermission) ==
+                            Android.Content.PM.Permission.Granted)
+                        {
+                            return true;
+                        }
+
+                        //ask for permission
+                        ActivityCompat.RequestPermissions((Activity)Application.Context, new[] { readPermission }, 1);
+                    }
+                    break;
+            }
+
+            return false;
+        }
+    }
+}
