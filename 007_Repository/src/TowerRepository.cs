@@ -54,9 +54,9 @@ namespace Repository
             var ldAttrs = _repository.GetLogicalDeviceAttributes(logicalDeviceId);
             return ldAttrs.Select<LogicalDeviceAttributeVM, LogicalDeviceAttributeVM>(lda => {
                 switch (lda.AttributeType) {
-                    case LogicalDeviceAttributeType.Boolean:
+                    case LogicalDeviceAttributeType.Bool:
                         return new LogicalDeviceBooleanAttributeVM {
-                            AttributeType = LogicalDeviceAttributeType.Boolean,
+                            AttributeType = LogicalDeviceAttributeType.Bool,
                             RawValue = lda.RawValue,
                             LogicalDeviceId = logicalDeviceId,
                             LogicalDeviceTypeAttributeId = lda.LogicalDeviceTypeAttributeId,

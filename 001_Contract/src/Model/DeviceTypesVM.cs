@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Contract.Interface;
 using Contract.ViewModel;
-using Contract.Resources;
 
 namespace Contract.Model
 {

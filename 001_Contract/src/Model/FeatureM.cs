@@ -1,5 +1,7 @@
 namespace Contract.Model
 {
+    using Enum;
+
     /// <summary>
     /// Stored feature placed on a region map, which may be locked.
     /// </summary>
@@ -8,5 +10,6 @@ namespace Contract.Model
         public int FeatureId { get; set; }
         public int RegionMapId { get; set; }
         public bool Locked { get; set; }
+        public ModifiedState ModifiedState { get; set; }
     }
 }

@@ -101,7 +101,7 @@ namespace Contract.Model
                 if (activeCandidates.All(afs => afs.RequiredState != null))
                 {
                     foreach (var afs in activeCandidates)
-                        afs.ActiveFeature.SetState(afs.RequiredState, isConnected, strict: false);
+                        afs.ActiveFeature.SetState(afs.RequiredState, isConnected, noAllied: false);
                 }
             }
         }

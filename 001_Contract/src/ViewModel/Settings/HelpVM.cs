@@ -1,5 +1,4 @@
 using Contract.Interface;
-using Contract.Result;
 using Contract.Model;
 
 namespace Contract.ViewModel.Settings

@@ -1,0 +1,9 @@
+namespace Contract.Model
+{
+    /// <summary>
+    /// Serialisable form of a feature connection; the members are those of FeatureConnectM.
+    /// </summary>
+    public class FeatureConnectSM : FeatureConnectM
+    {
+    }
+}
