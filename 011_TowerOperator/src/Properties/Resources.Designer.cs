@@ -362,15 +362,39 @@ namespace TowerOperator.Properties {
             }
         }
         
+        internal static string MSG_CONTROLLER_CLEAR_EXCEPTION {
+            get {
+                return ResourceManager.GetString("MSG_CONTROLLER_CLEAR_EXCEPTION", resourceCulture);
+            }
+        }
+        
+        internal static string MSG_CONTROLLER_CLEAR_TITLE {
+            get {
+                return ResourceManager.GetString("MSG_CONTROLLER_CLEAR_TITLE", resourceCulture);
+            }
+        }
+        
         internal static string MSG_CONTROLLER_DELETE_DELETING {
             get {
                 return ResourceManager.GetString("MSG_CONTROLLER_DELETE_DELETING", resourceCulture);
             }
         }
         
+        internal static string MSG_CONTROLLER_DELETE_EXCEPTION {
+            get {
+                return ResourceManager.GetString("MSG_CONTROLLER_DELETE_EXCEPTION", resourceCulture);
+            }
+        }
+        
         internal static string MSG_CONTROLLER_DELETE_NODEVICESELECTED {
             get {
                 return ResourceManager.GetString("MSG_CONTROLLER_DELETE_NODEVICESELECTED", resourceCulture);
+            }
+        }
+        
+        internal static string MSG_CONTROLLER_DELETE_TITLE {
+            get {
+                return ResourceManager.GetString("MSG_CONTROLLER_DELETE_TITLE", resourceCulture);
             }
         }
         
@@ -392,9 +416,21 @@ namespace TowerOperator.Properties {
             }
         }
         
+        internal static string MSG_CONTROLLERS_EXPORT_EXCEPTION {
+            get {
+                return ResourceManager.GetString("MSG_CONTROLLERS_EXPORT_EXCEPTION", resourceCulture);
+            }
+        }
+        
         internal static string MSG_CONTROLLERS_EXPORT_EXPORTING {
             get {
                 return ResourceManager.GetString("MSG_CONTROLLERS_EXPORT_EXPORTING", resourceCulture);
+            }
+        }
+        
+        internal static string MSG_CONTROLLERS_IMPORT_EXCEPTION {
+            get {
+                return ResourceManager.GetString("MSG_CONTROLLERS_IMPORT_EXCEPTION", resourceCulture);
             }
         }
         
@@ -446,9 +482,21 @@ namespace TowerOperator.Properties {
             }
         }
         
+        internal static string MSG_DEVICE_CLEAR_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_DEVICE_CLEAR_SUCCESS", resourceCulture);
+            }
+        }
+        
         internal static string MSG_DEVICE_CREATE_CREATING {
             get {
                 return ResourceManager.GetString("MSG_DEVICE_CREATE_CREATING", resourceCulture);
+            }
+        }
+        
+        internal static string MSG_DEVICE_CREATE_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_DEVICE_CREATE_SUCCESS", resourceCulture);
             }
         }
         
@@ -464,15 +512,33 @@ namespace TowerOperator.Properties {
             }
         }
         
+        internal static string MSG_DEVICE_DELETE_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_DEVICE_DELETE_SUCCESS", resourceCulture);
+            }
+        }
+        
         internal static string MSG_DEVICE_EXPORT_EXPORTING {
             get {
                 return ResourceManager.GetString("MSG_DEVICE_EXPORT_EXPORTING", resourceCulture);
             }
         }
         
+        internal static string MSG_DEVICE_EXPORT_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_DEVICE_EXPORT_SUCCESS", resourceCulture);
+            }
+        }
+        
         internal static string MSG_DEVICE_IMPORT_IMPORTING {
             get {
                 return ResourceManager.GetString("MSG_DEVICE_IMPORT_IMPORTING", resourceCulture);
+            }
+        }
+        
+        internal static string MSG_DEVICE_IMPORT_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_DEVICE_IMPORT_SUCCESS", resourceCulture);
             }
         }
         
@@ -485,6 +551,12 @@ namespace TowerOperator.Properties {
         internal static string MSG_DEVICE_RENAME_RENAMING {
             get {
                 return ResourceManager.GetString("MSG_DEVICE_RENAME_RENAMING", resourceCulture);
+            }
+        }
+        
+        internal static string MSG_DEVICE_RENAME_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_DEVICE_RENAME_SUCCESS", resourceCulture);
             }
         }
         
@@ -521,6 +593,12 @@ namespace TowerOperator.Properties {
         internal static string MSG_GENERAL_CONTINUE {
             get {
                 return ResourceManager.GetString("MSG_GENERAL_CONTINUE", resourceCulture);
+            }
+        }
+        
+        internal static string MSG_GENERAL_OK {
+            get {
+                return ResourceManager.GetString("MSG_GENERAL_OK", resourceCulture);
             }
         }
         
@@ -1112,6 +1190,12 @@ namespace TowerOperator.Properties {
             }
         }
         
+        internal static string MSG_MAPS_CREATE_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_MAPS_CREATE_SUCCESS", resourceCulture);
+            }
+        }
+        
         internal static string MSG_MAPS_DELETE {
             get {
                 return ResourceManager.GetString("MSG_MAPS_DELETE", resourceCulture);
@@ -1124,15 +1208,33 @@ namespace TowerOperator.Properties {
             }
         }
         
+        internal static string MSG_MAPS_DELETE_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_MAPS_DELETE_SUCCESS", resourceCulture);
+            }
+        }
+        
         internal static string MSG_MAPS_EXPORT_EXPORTING {
             get {
                 return ResourceManager.GetString("MSG_MAPS_EXPORT_EXPORTING", resourceCulture);
             }
         }
         
+        internal static string MSG_MAPS_EXPORT_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_MAPS_EXPORT_SUCCESS", resourceCulture);
+            }
+        }
+        
         internal static string MSG_MAPS_IMPORT_IMPORTING {
             get {
                 return ResourceManager.GetString("MSG_MAPS_IMPORT_IMPORTING", resourceCulture);
+            }
+        }
+        
+        internal static string MSG_MAPS_IMPORT_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_MAPS_IMPORT_SUCCESS", resourceCulture);
             }
         }
         
@@ -1151,6 +1253,12 @@ namespace TowerOperator.Properties {
         internal static string MSG_MAPS_RENAME_RENAMING {
             get {
                 return ResourceManager.GetString("MSG_MAPS_RENAME_RENAMING", resourceCulture);
+            }
+        }
+        
+        internal static string MSG_MAPS_RENAME_SUCCESS {
+            get {
+                return ResourceManager.GetString("MSG_MAPS_RENAME_SUCCESS", resourceCulture);
             }
         }
         
@@ -2441,6 +2549,12 @@ namespace TowerOperator.Properties {
         internal static string PT_SETTINGS_NETSCAN_SCANNING {
             get {
                 return ResourceManager.GetString("PT_SETTINGS_NETSCAN_SCANNING", resourceCulture);
+            }
+        }
+        
+        internal static string PT_SETTINGS_NETSCAN_SUCCESS {
+            get {
+                return ResourceManager.GetString("PT_SETTINGS_NETSCAN_SUCCESS", resourceCulture);
             }
         }
         
