@@ -3,7 +3,6 @@ using Android.Graphics;
 using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
-using ControlLib.Droid.Interfaces;
 using Contract;
 using Contract.Enum;
 using Contract.Miscelaneous;
@@ -202,7 +201,7 @@ namespace ControlLib.Droid.Controls
             {
                 _newLogicalDevice = null;
                 DeselectAll();
-                if (SelectedToolboxItem != null && SelectedToolboxItem.ToolboxItemType == ToolboxItemType.MappedLogicalDevice)
+                if (SelectedToolboxItem != null && SelectedToolboxItem.ToolboxItemType == ToolboxItemType.LogicalDevice)
                 {
                     ///Deselect all selected
                     DeselectAll();
@@ -341,7 +340,7 @@ namespace ControlLib.Droid.Controls
                                 StaticFeature = staticFeature.StaticFeatureM
                             };
                             break;
-                        case StaticFeatureType.Overpass:
+                        case StaticFeatureType.OverPass:
                             staticFeatureControl = new OverpassControl(_context)
                             {
                                 StartX = staticFeature.StaticFeatureM.StartX,
@@ -619,7 +618,7 @@ namespace ControlLib.Droid.Controls
                     staticFeature.IsSelected = true;
                 }
 
-                if (SelectedToolboxItem.StaticFeatureType == StaticFeatureType.Overpass)
+                if (SelectedToolboxItem.StaticFeatureType == StaticFeatureType.OverPass)
                 {
                     var staticFeature = new StaticFeature
                     {
@@ -733,6 +732,14 @@ namespace ControlLib.Droid.Controls
                 {
                     foreach (var feature in SchematicFeatures.Where(f => f.IsSelected))
                     {
+                        // History is recorded once per drag, at the first moved step, before
+                        // anything moves, so undo returns every item to where the drag began.
+                        if (!_changeStarted)
+                        {
+                            RecordSchematicFeatureChange();
+                            _changeStarted = true;
+                        }
+
                         if (handleHit != null)
                         {
                             ProcessHandleHit(handleHit, locationPosition, feature);
@@ -744,15 +751,6 @@ namespace ControlLib.Droid.Controls
                         else
                         {
                             ProcessStaticFeatureMove(locationPosition, feature);
-                        }
-
-                        // History is recorded once per drag, at the first moved step, after the
-                        // first item has already been moved. The undo snapshot therefore holds
-                        // that item's first-step position.
-                        if (!_changeStarted)
-                        {
-                            RecordSchematicFeatureChange();
-                            _changeStarted = true;
                         }
 
                         _moved = true;
@@ -1045,7 +1043,7 @@ namespace ControlLib.Droid.Controls
 
             if (any_active_feature_selected && any_static_feature_selected)
             {
-                selectionChangedEventArgs.SelectionDetail.SelectionType = SelectionType.Mixed;
+                selectionChangedEventArgs.SelectionDetail.SelectionType = SelectionType.Both;
             }
             else if (any_static_feature_selected)
             {
@@ -1053,7 +1051,7 @@ namespace ControlLib.Droid.Controls
             }
             else if (any_active_feature_selected)
             {
-                selectionChangedEventArgs.SelectionDetail.SelectionType = SelectionType.LogicalDeviceFeature;
+                selectionChangedEventArgs.SelectionDetail.SelectionType = SelectionType.LogicalDevice;
             }
 
             // Multiple counts static features only, so several selected devices report Multiple as

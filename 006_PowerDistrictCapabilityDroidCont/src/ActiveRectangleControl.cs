@@ -49,14 +49,14 @@ namespace PowerDistrictCapability.Droid.Controls
 
             switch (handle)
             {
-                case Handle.Left:
+                case Handle.LeftSizePad:
                     dx = newX - LeftHandlePos.X;
                     // Moving left makes dx negative, which grows the frame, hence the subtraction.
                     scale = (double)dx / (double)_defaultWdth;
                     MappedLogicalDevice.ExpansionX -= scale;
                     MappedLogicalDevice.PositionX += dx / 2;
                     break;
-                case Handle.Top:
+                case Handle.TopSizePad:
                     // The sign is reversed so that an upward drag, which lowers Y, yields a
                     // positive dx that grows the frame.
                     dx = TopHandlePos.Y - newY;
@@ -64,13 +64,13 @@ namespace PowerDistrictCapability.Droid.Controls
                     MappedLogicalDevice.ExpansionY += scale;
                     MappedLogicalDevice.PositionY -= dx / 2;
                     break;
-                case Handle.Right:
+                case Handle.RightSizePad:
                     dx = newX - RightHandlePos.X;
                     scale = (double)dx / (double)_defaultWdth;
                     MappedLogicalDevice.ExpansionX += scale;
                     MappedLogicalDevice.PositionX += dx / 2;
                     break;
-                case Handle.Bottom:
+                case Handle.BottomSizePad:
                     dx = newY - BottomHandlePos.Y;
                     scale = (double)dx / (double)_defaultHght;
                     MappedLogicalDevice.ExpansionY += scale;
@@ -259,7 +259,7 @@ namespace PowerDistrictCapability.Droid.Controls
             {
                 return new HandleHit 
                 {
-                    Handle = Handle.Left,
+                    Handle = Handle.LeftSizePad,
                     HitDelta = new PointD(locationPosition.X - LeftHandlePos.X, locationPosition.Y - LeftHandlePos.Y),
                     Subject = this.MappedLogicalDevice,
                     Control = this,
@@ -269,7 +269,7 @@ namespace PowerDistrictCapability.Droid.Controls
             {
                 return new HandleHit 
                 {
-                    Handle = Handle.Top,
+                    Handle = Handle.TopSizePad,
                     HitDelta = new PointD(locationPosition.X - TopHandlePos.X, locationPosition.Y - TopHandlePos.Y),
                     Subject = this.MappedLogicalDevice,
                     Control = this,
@@ -280,7 +280,7 @@ namespace PowerDistrictCapability.Droid.Controls
             {
                 return new HandleHit 
                 {
-                    Handle = Handle.Right,
+                    Handle = Handle.RightSizePad,
                     HitDelta = new PointD(locationPosition.X - RightHandlePos.X, locationPosition.Y - RightHandlePos.Y),
                     Subject = this.MappedLogicalDevice,
                     Control = this,
@@ -291,7 +291,7 @@ namespace PowerDistrictCapability.Droid.Controls
             {
                 return new HandleHit 
                 {
-                    Handle = Handle.Bottom,
+                    Handle = Handle.BottomSizePad,
                     HitDelta = new PointD(locationPosition.X - BottomHandlePos.X, locationPosition.Y - BottomHandlePos.Y),
                     Subject = this.MappedLogicalDevice,
                     Control = this,

@@ -14,13 +14,13 @@ namespace PermissionService.Droid
     public class PermissionService: Contract.Interface.IPermissionService
     {
         /// <summary>
-        /// Only DeleteFile is handled; any other permission value falls through and returns false.
+        /// Only AccessStorage is handled; any other permission value falls through and returns false.
         /// </summary>
         public bool GetPermission(Contract.Enum.Permission permission)
         {
             switch (permission)
             {
-                case Contract.Enum.Permission.DeleteFile:
+                case Contract.Enum.Permission.AccessStorage:
                     const string readPermission = Manifest.Permission.WriteExternalStorage;
                     if (Build.VERSION.SdkInt >= BuildVersionCodes.M &&
                         Application.Context.CheckSelfPermission(readPermission) !=
