@@ -5,18 +5,12 @@ using TowerOperator.Properties;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ControlLib.Controls;
-using ControlLib.Controls.GestureRecognizers;
-using Contract.Button;
 using Contract.Enum;
 using Contract.Miscelaneous;
 using Contract.Model;
-using Contract.Style;
 using Contract.ViewModel;
 using Contract.ViewModel.Maps;
-using TowerOperator.PageHandling;
-using TowerOperator.ViewModel;
 using Contract.ViewModel.Devices;
-using WifiControllerServices.Models;
 
 namespace TowerOperator
 {
@@ -227,7 +221,7 @@ namespace TowerOperator
 
         public void OnEscClicked(object sender, EventArgs e)
         {
-            KeyDown(KeyboardKey.Esc);
+            KeyDown(KeyboardKey.Escape);
         }
 
         public void OnKbrdClicked(object sender, EventArgs e)
@@ -474,11 +468,11 @@ namespace TowerOperator
             CreateMapCancel.IsEnabled = false;
             Task.Run(() =>
             {
-                if (MapsVM.CreateMap(CreateMapNameTextBox.Text, out message, out int newMapId))
+                if (MapsVM.CreateNew(CreateMapNameTextBox.Text, out int newMapId, out message))
                 {
-                    // The new map is looked up by the id that CreateMap returns and selected on
+                    // The new map is looked up by the id that CreateNew returns and selected on
                     // the main thread. If no map has that id, the picker selection becomes null.
-                    Device.BeginInvokeOnMainThread(() => { MapPicker.SelectedItem = MapsVM.RegionMaps.FirstOrDefault(reg => reg.RegionMapId == newMapId); });
+                    Device.BeginInvokeOnMainThread(() => { MapPicker.SelectedItem = MapsVM.Maps.FirstOrDefault(reg => reg.RegionMapId == newMapId); });
                     CreateMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_CREATE_SUCCESS;
                     CreateMapMessage.TextColor = ConfirmMessageColor;
                     CreateMapNameTextBox.Text = string.Empty;
@@ -531,11 +525,12 @@ namespace TowerOperator
             DeleteMapCancel.IsEnabled = false;
             Task.Run(() =>
             {
-                if (MapsVM.DeleteMap(out message, out var oldMapId))
+                var oldMapId = MapsVM.SelectedMap?.RegionMapId;
+                if (MapsVM.DeleteSelected(out message))
                 {
-                    // The picker is moved to the id DeleteMap returns in oldMapId. If that id is
-                    // no longer in RegionMaps, the selection becomes null.
-                    Device.BeginInvokeOnMainThread(() => { MapPicker.SelectedItem = MapsVM.RegionMaps.FirstOrDefault(reg => reg.RegionMapId == oldMapId); });
+                    // The picker is moved to the id of the deleted map in oldMapId. If that id is
+                    // no longer in Maps, the selection becomes null.
+                    Device.BeginInvokeOnMainThread(() => { MapPicker.SelectedItem = MapsVM.Maps.FirstOrDefault(reg => reg.RegionMapId == oldMapId); });
 
                     DeleteMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_DELETE_SUCCESS;
                     DeleteMapMessage.TextColor = ConfirmMessageColor;
@@ -587,7 +582,7 @@ namespace TowerOperator
             {
                 // The rename applies to the currently selected map, and only the new name is
                 // passed.
-                if (MapsVM.RenameMap(MapNewName.Text, out message))
+                if (MapsVM.RenameSelected(MapNewName.Text, out message))
                 {
                     RenameMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_RENAME_SUCCESS;
                     RenameMapMessage.TextColor = ConfirmMessageColor;
@@ -650,7 +645,7 @@ namespace TowerOperator
                 {
                     // The name is read again inside the task. The text box stays enabled during
                     // export, so it is read at that moment.
-                    if (MapsVM.ExportMap(ExportMapFileNameTextBox.Text, out message))
+                    if (MapsVM.ExportSelectedMap(ExportMapFileNameTextBox.Text, out message))
                     {
                         ExportMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_EXPORT_SUCCESS;
                         ExportMapMessage.TextColor = ConfirmMessageColor;
@@ -719,8 +714,8 @@ namespace TowerOperator
                 Task.Run(() =>
                 {
                     // Support multiple map import files
-                    MapsVM.ImportMaps(ImportMapFileNameTextBox.Text, out message);
-                    // Success is judged only by an empty message. The return value of ImportMaps
+                    MapsVM.ImportMap(ImportMapFileNameTextBox.Text, out _, out message);
+                    // Success is judged only by an empty message. The return value of ImportMap
                     // is not used.
                     if (string.IsNullOrEmpty(message))
                     {

@@ -10,9 +10,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ControlLib.Controls;
-using Contract.Helper.File;
 using WifiControllerServices;
-using Contract.Model.Devices;
 using Contract.Model;
 
 namespace TowerOperator
@@ -81,11 +79,11 @@ namespace TowerOperator
             var csource = DevicesVM.SelectedLogicalDeviceControl?.AvailableControllers.ToArray();
             // Capabilities whose control type name begins with "Interface" are never offered,
             // compared without regard to case.
-            AvailableControllersPicker.ItemsSource = csource?.Where(cc => !cc.ControlTypeName.StartsWith("Interface", StringComparison.OrdinalIgnoreCase)).ToList();
+            AvailableControllersPicker.ItemsSource = csource?.Where(cc => !cc.Command.StartsWith("Interface", StringComparison.OrdinalIgnoreCase)).ToList();
             // The current mapping is looked up in the full array rather than the filtered list.
             // The lambda only runs when csource is non-null, which means
             // SelectedLogicalDeviceControl is non-null there.
-            AvailableControllersPicker.SelectedItem = csource?.FirstOrDefault(cc => cc.ControlTypeId == DevicesVM.SelectedLogicalDeviceControl.ControlTypeId);
+            AvailableControllersPicker.SelectedItem = csource?.FirstOrDefault(cc => cc.ControllerId == DevicesVM.SelectedLogicalDeviceControl.ControllerId && cc.ControllerChannel == DevicesVM.SelectedLogicalDeviceControl.Channel);
         }
 
         /// <summary>
@@ -194,15 +192,14 @@ namespace TowerOperator
             LogicalDeviceCreateCancel.IsEnabled = false;
 
             // The view-model call runs on a worker thread so the page stays responsive. Every
-            // control update after it goes through Dispatcher.InvokeOnMainThread, because controls
-            // may only be touched on the main thread.
+            // control update after it goes through Dispatcher.BeginInvokeOnMainThread, because
+            // controls may only be touched on the main thread.
             Task.Run(() =>
             {
-                // The entry control itself is passed in, and the view model reads it from the
-                // worker thread. A null result means success; any other value is the error text
-                // shown to the user.
-                message = DevicesVM.CreateLogicalDevice(NewLogicalDeviceNameTextBox);
-                Dispatcher.InvokeOnMainThread(async () =>
+                // The name and type are read from the worker thread. A null result means success;
+                // any other value is the error text shown to the user.
+                message = DevicesVM.CreateLogicalDevice(NewLogicalDeviceNameTextBox.Text, (NewLogicalDeviceTypePicker.SelectedItem as LogicalDeviceTypeM).LogicalDeviceTypeId, out _, out message) ? null : message;
+                Dispatcher.BeginInvokeOnMainThread(async () =>
                 {
                     LogicalDeviceCreateContinue.IsEnabled = true;
                     LogicalDeviceCreateCancel.IsEnabled = true;
@@ -222,7 +219,7 @@ namespace TowerOperator
                     }
                     else
                     {
-                        CreateDeviceMessage.TextColor = Main.ErrorMessageColor;
+                        CreateDeviceMessage.TextColor = ErrorMessageColor;
                         CreateDeviceMessage.Text = message;
                     }
 
@@ -291,9 +288,9 @@ namespace TowerOperator
             Task.Run(() =>
             {
                 // A null message means the selected device was deleted.
-                message = DevicesVM.DeleteLogicalDevice();
+                message = DevicesVM.DeleteSelectedLogicalDevice(out message) ? null : message;
 
-                Dispatcher.InvokeOnMainThread(async () =>
+                Dispatcher.BeginInvokeOnMainThread(async () =>
                 {
                     DeleteLogicalDeviceContinue.IsEnabled = true;
                     DeleteLogicalDeviceCancel.IsEnabled = true;
@@ -365,9 +362,9 @@ namespace TowerOperator
             Task.Run(() =>
             {
                 // A null message means all devices were cleared.
-                message = DevicesVM.ClearLogicalDevices();
+                message = DevicesVM.ClearLogicalDevices(out message) ? null : message;
 
-                Dispatcher.InvokeOnMainThread(async () =>
+                Dispatcher.BeginInvokeOnMainThread(async () =>
                 {
                     ClearLogicalDeviceContinue.IsEnabled = true;
                     ClearLogicalDeviceCancel.IsEnabled = true;
@@ -385,7 +382,7 @@ namespace TowerOperator
                     }
                     else
                     {
-                        ClearDeviceMessage.TextColor = Main.ErrorMessageColor;
+                        ClearDeviceMessage.TextColor = ErrorMessageColor;
                         ClearDeviceMessage.Text = message;
                     }
 
@@ -429,9 +426,9 @@ namespace TowerOperator
             Task.Run(() =>
             {
                 // A null message means the rename succeeded.
-                message = DevicesVM.RenameLogicalDevice(NewLogicalDeviceNameTextBox);
+                message = DevicesVM.RenameSelectedLogicalDevice(DeviceNewName.Text, out message) ? null : message;
 
-                Dispatcher.InvokeOnMainThread(async () =>
+                Dispatcher.BeginInvokeOnMainThread(async () =>
                 {
                     RenameDeviceContinue.IsEnabled = true;
                     RenameDeviceCancel.IsEnabled = true;
@@ -448,7 +445,7 @@ namespace TowerOperator
                     }
                     else
                     {
-                        RenameDeviceMessage.TextColor = Main.ErrorMessageColor;
+                        RenameDeviceMessage.TextColor = ErrorMessageColor;
                         RenameDeviceMessage.Text = message;
                     }
 
@@ -506,10 +503,10 @@ namespace TowerOperator
 
             Task.Run(() =>
             {
-                // The file name entry is read by the view model on the worker thread.
-                message = DevicesVM.ExportDevices(ExportDevicesFileNameTextBox);
+                // The file name entry is read on the worker thread.
+                message = DevicesVM.ExportDevices(ExportDevicesFileNameTextBox.Text, out message) ? null : message;
 
-                Dispatcher.InvokeOnMainThread(async () =>
+                Dispatcher.BeginInvokeOnMainThread(async () =>
                 {
                     ExportDevicesContinue.IsEnabled = true;
                     ExportDevicesCancel.IsEnabled = true;
@@ -527,7 +524,7 @@ namespace TowerOperator
                     }
                     else
                     {
-                        ExportDeviceMessage.TextColor = Main.ErrorMessageColor;
+                        ExportDeviceMessage.TextColor = ErrorMessageColor;
                         ExportDeviceMessage.Text = message;
                     }
 
@@ -611,9 +608,9 @@ namespace TowerOperator
             {
                 // Imported devices are merged into the existing ones by the view model; a null
                 // message means success.
-                message = DevicesVM.ImportDevices(ImportDevicesFileNameTextBox);
+                message = DevicesVM.ImportDevices(ImportDevicesFileNameTextBox.Text, out message) ? null : message;
 
-                Dispatcher.InvokeOnMainThread(async () =>
+                Dispatcher.BeginInvokeOnMainThread(async () =>
                 {
                     ImportDevicesContinue.IsEnabled = true;
                     ImportDevicesCancel.IsEnabled = true;
@@ -631,7 +628,7 @@ namespace TowerOperator
                     }
                     else
                     {
-                        ImportDeviceMessage.TextColor = Main.ErrorMessageColor;
+                        ImportDeviceMessage.TextColor = ErrorMessageColor;
                         ImportDeviceMessage.Text = message;
                     }
 
@@ -688,6 +685,8 @@ namespace TowerOperator
         /// first UpdateView, so that initial load does not push values into the pickers through
         /// SettingsVM_PropertyChanged.
         /// </summary>
+        SettingsVM _settingsVM;
+
         public SettingsVM SettingsVM
         {
             get
@@ -938,10 +937,9 @@ namespace TowerOperator
 
             Task.Run(() =>
             {
-                // The first scan loads the list; later scans refresh the existing one. Here too a
-                // null message means success.
-                message = SettingsVM.ControllerNets.Count() < 1 ? SettingsVM.LoadNetScan() : SettingsVM.RefreshNetScan();
-                Dispatcher.InvokeOnMainThread(async () =>
+                // Here too a null message means success.
+                message = SettingsVM.ScanNets(out message) ? null : message;
+                Dispatcher.BeginInvokeOnMainThread(async () =>
                  {
                      ScanNetsCancel.IsEnabled = true;
 
@@ -959,7 +957,7 @@ namespace TowerOperator
                      }
                      else
                      {
-                         ScanNetsMessage.TextColor = Main.ErrorMessageColor;
+                         ScanNetsMessage.TextColor = ErrorMessageColor;
                          ScanNetsMessage.Text = message;
                          // On failure the popup stays open and Continue is re-enabled after the
                          // pause, so the user can retry.

@@ -5,7 +5,6 @@ using System.Dynamic;
 using System.Threading.Tasks;
 using Contract.Interface;
 using Contract.Model;
-using Contract.Service;
 using Contract.ViewModel;
 using Contract.ViewModel.Settings;
 using Xamarin.Forms;
@@ -18,6 +17,8 @@ namespace TowerOperator
     public partial class Main
     {
         #region "internal helper"
+
+        HelpVM _helpVM;
 
         public HelpVM HelpVM
         {
@@ -72,7 +73,7 @@ namespace TowerOperator
             catch (Exception)
             {
                 // The raw key is shown as the title so the missing help entry can be identified.
-                DisplayAlert(objectKey, String.Format(Resources.MSG_HELP_NOTAVAILABLE, objectKey), Resources.MSG_HELP_GENERAL_OK);
+                DisplayAlert(objectKey, String.Format(Properties.Resources.MSG_HELP_NOTAVAILABLE, objectKey), Properties.Resources.MSG_HELP_GENERAL_OK);
             }
         }
 
@@ -103,12 +104,12 @@ namespace TowerOperator
         public void OnHelpOpenOnline(object sender, EventArgs e)
         {
             // The URL comes from resources; an invalid string makes the Uri constructor throw.
-            Xamarin.Forms.Device.OpenUri( new Uri(Resources.PT_ONLINEHELP_URL) );
+            Xamarin.Forms.Device.OpenUri( new Uri(Properties.Resources.PT_ONLINEHELP_URL) );
         }
 
         public void OnHelpOpenQuickStart(object sender, EventArgs e)
         {
-            Xamarin.Forms.Device.OpenUri(new Uri(Resources.PT_OPENQUICKSTART_URL));
+            Xamarin.Forms.Device.OpenUri(new Uri(Properties.Resources.PT_OPENQUICKSTART_URL));
         }
         #endregion
 
@@ -125,7 +126,7 @@ namespace TowerOperator
             if(_editChanges)
                 Task.Run(() =>
                 {
-                    DisplayAlertOnMainThread(Resources.MSG_GENERAL_UNSAVEDDATA_TITLE, Resources.MSG_GENERAL_UNSAVEDDATA_MSG, Resources.MSG_GENERAL_UNSAVEDDATA_CONTINUE, Resources.MSG_GENERAL_UNSAVEDDATA_CANCEL,
+                    DisplayAlertOnMainThread(Properties.Resources.MSG_GENERAL_UNSAVEDDATA_TITLE, Properties.Resources.MSG_GENERAL_UNSAVEDDATA_MSG, Properties.Resources.MSG_GENERAL_UNSAVEDDATA_CONTINUE, Properties.Resources.MSG_GENERAL_UNSAVEDDATA_CANCEL,
                         () =>
                         {
                             // The flag is cleared before the action is queued, so the action
@@ -197,7 +198,7 @@ namespace TowerOperator
             // return synchronously.
             Task doit = Task.Run(() =>
             {
-                DisplayAlertOnMainThread(Resources.AT_BACKBUTTON_TITLE, Resources.AT_BACKBUTTON_TEXT, Resources.AT_GENERAL_CONTINUE, Resources.AT_GENERAL_CANCEL,
+                DisplayAlertOnMainThread(Properties.Resources.AT_BACKBUTTON_TITLE, Properties.Resources.AT_BACKBUTTON_TEXT, Properties.Resources.AT_GENERAL_CONTINUE, Properties.Resources.AT_GENERAL_CANCEL,
                     () =>
                     {
                         // do not show process anymore, cancel heartbeat tasks

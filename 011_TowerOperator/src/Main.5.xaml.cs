@@ -172,7 +172,7 @@ namespace TowerOperator
                 // CreateMapNameTextBox is read on the worker thread when Run executes, not when
                 // the context is built. newMapId and message are written here and read in the
                 // callbacks.
-                if (Owner.MapsVM.CreateNew(Owner.CreateMapNameTextBox.Text, ref newMapId, ref message))
+                if (Owner.MapsVM.CreateNew(Owner.CreateMapNameTextBox.Text, out newMapId, out message))
                 {
                     // The callback is created on first use and kept in the field, so a later run
                     // reuses the same delegate. Only the chosen branch runs, on the main thread.
@@ -213,7 +213,7 @@ namespace TowerOperator
 
             internal void Run()
             {
-                if (Owner.MapsVM.DeleteSelected(ref message))
+                if (Owner.MapsVM.DeleteSelected(out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnDeleteSuccess));
                 }
@@ -252,7 +252,7 @@ namespace TowerOperator
 
             internal void Run()
             {
-                if (Owner.MapsVM.RenameSelected(Owner.MapNewName.Text, ref message))
+                if (Owner.MapsVM.RenameSelected(Owner.MapNewName.Text, out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnRenameSuccess));
                 }
@@ -288,7 +288,7 @@ namespace TowerOperator
 
             internal void Run()
             {
-                if (Owner.MapsVM.ExportSelectedMap(Owner.ExportMapFileNameTextBox.Text, ref message))
+                if (Owner.MapsVM.ExportSelectedMap(Owner.ExportMapFileNameTextBox.Text, out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnExportSuccess));
                 }
@@ -328,7 +328,7 @@ namespace TowerOperator
             {
                 // ImportMap gives back the id of the imported map, which is then selected on the
                 // picker.
-                if (Owner.MapsVM.ImportMap(Owner.ImportMapFileNameTextBox.Text, ref newMapId, ref message))
+                if (Owner.MapsVM.ImportMap(Owner.ImportMapFileNameTextBox.Text, out newMapId, out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnImportSuccess));
                 }
@@ -374,7 +374,7 @@ namespace TowerOperator
             {
                 // Removes the selected controller. The result picks which main-thread callback
                 // runs.
-                if (Owner.DevicesVM.DeleteSelectedController(ref message))
+                if (Owner.DevicesVM.DeleteSelectedController(out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnForgetSuccess));
                 }
@@ -410,7 +410,7 @@ namespace TowerOperator
             {
                 // ClearControllers reports failure through message, which the failure callback
                 // shows unchanged.
-                if (Owner.DevicesVM.ClearControllers(ref message))
+                if (Owner.DevicesVM.ClearControllers(out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnClearSuccess));
                 }
@@ -448,7 +448,7 @@ namespace TowerOperator
                 // validation text. A valid name overwrites message through out, and the export may
                 // then set it again through ref.
                 if (Owner.MapsVM.ValidateFileName(Owner.ExportControllersFileNameTextBox.Text, out message)
-                    && Owner.DevicesVM.ExportControllers(Owner.ExportControllersFileNameTextBox.Text, ref message))
+                    && Owner.DevicesVM.ExportControllers(Owner.ExportControllersFileNameTextBox.Text, out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnExportSuccess));
                 }
@@ -485,7 +485,7 @@ namespace TowerOperator
                 // The same check as the export: the import runs only after the file name passes
                 // ValidateFileName, and a failed check leaves its text in message.
                 if (Owner.MapsVM.ValidateFileName(Owner.ImportControllersFileNameTextBox.Text, out message)
-                    && Owner.DevicesVM.ImportControllers(Owner.ImportControllersFileNameTextBox.Text, ref message))
+                    && Owner.DevicesVM.ImportControllers(Owner.ImportControllersFileNameTextBox.Text, out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnImportSuccess));
                 }
@@ -581,8 +581,8 @@ namespace TowerOperator
                 if (Owner.DevicesVM.CreateLogicalDevice(
                     Owner.NewLogicalDeviceNameTextBox.Text,
                     (Owner.NewLogicalDeviceTypePicker.SelectedItem as LogicalDeviceTypeM).LogicalDeviceTypeId,
-                    ref newDeviceId,
-                    ref message))
+                    out newDeviceId,
+                    out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnCreateSuccess));
                 }
@@ -626,7 +626,7 @@ namespace TowerOperator
             {
                 // Deletes the selected device. On success only the dialog is closed here, and the
                 // list is not rebound.
-                if (Owner.DevicesVM.DeleteSelectedLogicalDevice(ref message))
+                if (Owner.DevicesVM.DeleteSelectedLogicalDevice(out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnDeleteSuccess));
                 }
@@ -662,7 +662,7 @@ namespace TowerOperator
             {
                 // Clears all devices. On failure the dialog stays open with both buttons enabled
                 // again.
-                if (Owner.DevicesVM.ClearLogicalDevices(ref message))
+                if (Owner.DevicesVM.ClearLogicalDevices(out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnClearSuccess));
                 }
@@ -697,7 +697,7 @@ namespace TowerOperator
             internal void Run()
             {
                 // DeviceNewName is read on the worker thread when Run executes.
-                if (Owner.DevicesVM.RenameSelectedLogicalDevice(Owner.DeviceNewName.Text, ref message))
+                if (Owner.DevicesVM.RenameSelectedLogicalDevice(Owner.DeviceNewName.Text, out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnRenameSuccess));
                 }
@@ -738,7 +738,7 @@ namespace TowerOperator
                 // The file name is checked first, and ExportDevices runs only when the check
                 // passes. The failure dialog shows whichever message was set last.
                 if (Owner.MapsVM.ValidateFileName(Owner.ExportDevicesFileNameTextBox.Text, out message)
-                    && Owner.DevicesVM.ExportDevices(Owner.ExportDevicesFileNameTextBox.Text, ref message))
+                    && Owner.DevicesVM.ExportDevices(Owner.ExportDevicesFileNameTextBox.Text, out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnExportSuccess));
                 }
@@ -775,7 +775,7 @@ namespace TowerOperator
                 // The import runs only after the file name passes the check. Otherwise the
                 // validation message is shown.
                 if (Owner.MapsVM.ValidateFileName(Owner.ImportDevicesFileNameTextBox.Text, out message)
-                    && Owner.DevicesVM.ImportDevices(Owner.ImportDevicesFileNameTextBox.Text, ref message))
+                    && Owner.DevicesVM.ImportDevices(Owner.ImportDevicesFileNameTextBox.Text, out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnImportSuccess));
                 }
@@ -829,7 +829,7 @@ namespace TowerOperator
             internal void Run()
             {
                 // ScanNets runs on the worker thread and reports failure text through message.
-                if (Owner.SettingsVM.ScanNets(ref message))
+                if (Owner.SettingsVM.ScanNets(out message))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(SuccessAction ?? (SuccessAction = OnScanSuccess));
                 }

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using TowerOperator.Services;
 using Xamarin.Forms;
 using Contract.Model;
 using TowerOperator.Properties;
-using Contract.DBRepository;
-using TowerOperator.Helpers;
 
 namespace TowerOperator
 {
@@ -124,7 +121,7 @@ namespace TowerOperator
                            // after the alert.
                            message = exc.Message;
                            var messageStr = String.Concat(Properties.Resources.MSG_CONTROLLER_DELETE_EXCEPTION, exc.Message);
-                           DisplayAlertOnMainThread(Properties.Resources.MSG_CONTROLLER_DELETE_TITLE, messageStr, Properties.Resources.MSG_GENERAL_OK);
+                           DisplayAlertOnMainThread(Properties.Resources.MSG_CONTROLLER_DELETE_TITLE, messageStr, Properties.Resources.MSG_GENERAL_OK, () => { });
                        }),
                        () => Device.BeginInvokeOnMainThread(() =>
                        {
@@ -185,7 +182,7 @@ namespace TowerOperator
                        {
                            message = exc.Message;
                            var messageStr = String.Concat(Properties.Resources.MSG_CONTROLLER_CLEAR_EXCEPTION, exc.Message);
-                           DisplayAlertOnMainThread(Properties.Resources.MSG_CONTROLLER_CLEAR_TITLE, messageStr, Properties.Resources.MSG_GENERAL_OK);
+                           DisplayAlertOnMainThread(Properties.Resources.MSG_CONTROLLER_CLEAR_TITLE, messageStr, Properties.Resources.MSG_GENERAL_OK, () => { });
                        }),
                        () => Device.BeginInvokeOnMainThread(() =>
                        {
@@ -238,7 +235,7 @@ namespace TowerOperator
             ExportControllersContinue.IsEnabled = ExportControllersCancel.IsEnabled = false;
 
             // The export callback receives the written file name, which is not used here.
-            Task.Run(() => DevicesVM.ExportControllers(
+            Task.Run(() => DevicesVM.ExportControllers(ExportControllersFileNameTextBox.Text,
                        (exc) =>
                        {
                            Device.BeginInvokeOnMainThread(() =>
@@ -325,7 +322,7 @@ namespace TowerOperator
 
             // Callbacks are exception, success (with file name) and failure, all posted to the
             // main thread.
-            Task.Run(() => DevicesVM.ImportControllers(
+            Task.Run(() => DevicesVM.ImportControllers(ImportControllersFileNameTextBox.Text,
                        (exc) =>
                        {
                            Device.BeginInvokeOnMainThread(() =>
@@ -517,6 +514,8 @@ namespace TowerOperator
 
         #endregion
 
+        DevicesVM _devicesVM;
+
         public DevicesVM DevicesVM
         {
             get
@@ -604,7 +603,7 @@ namespace TowerOperator
                     LogicalDevicesList.ItemsSource = null;
                     // Shown sorted by display name; the selection is then looked up in the
                     // unsorted list by IsSelectedLogicalDevice.
-                    LogicalDevicesList.ItemsSource = DevicesVM.LogicalDevices.OrderBy(d => d.DisplayName).ToArray();
+                    LogicalDevicesList.ItemsSource = DevicesVM.LogicalDevices.OrderBy(d => d.LogicalDeviceName).ToArray();
                     LogicalDevicesList.SelectedItem = DevicesVM.LogicalDevices?.FirstOrDefault(IsSelectedLogicalDevice);
                     break;
                 case "LogicalDeviceTypes":

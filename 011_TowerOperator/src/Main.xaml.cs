@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Contract.Miscelaneous;
 using Contract.Model;
 using Contract.Interface;
-using Contract.Rest;
 using Xamarin.Forms;
 using System.ComponentModel;
 using ControlLib.Controls;
@@ -20,8 +19,9 @@ namespace TowerOperator
     {
         #region Color Constants
 
-        private Color InfoMessageColor = Color.FromHex(Properties.Resources.COL_INFOMSGTEXT);
+        private static Color InfoMessageColor = Color.FromHex(Properties.Resources.COL_INFOMSGTEXT);
         private Color ErrorMessageColor = Color.FromHex(Properties.Resources.COL_ERRORMSGTEXT);
+        private Color ConfirmMessageColor = Color.LightGreen;
 
         private Color MapConnectedColor = Color.FromHex(Properties.Resources.COL_MAPS_REGIONMAPCONNECTED);
         private Color MapDisconnectedColor = Color.FromHex(Properties.Resources.COL_DETAIL_PANEL_LVL1);
@@ -33,6 +33,27 @@ namespace TowerOperator
         int _failCount = 0;
         int _failDisplayThreshold = 3;
         int _failWarningThreshold = 2;
+
+        const double DefaultShiftAmount = 5;
+        const double DefaultRotationAmount = 15;
+        const double DefaultFineRotationAmount = 1;
+
+        PageModel _pageModel;
+        ITowerRepository _repository;
+        IWifiControllerService _wifiControllerService;
+        BaseVM _currentVM;
+
+        bool _editChanges;
+        bool _isConnected;
+        bool _editMode;
+        bool _controlDown;
+        bool _shiftDown;
+        bool _stickyFeature;
+        bool _keyBoardOpen;
+        int _selectionCount;
+        int _editChangeCount;
+        int _redoCount;
+        int? _currentSelectedLogicalDeviceTypeControlId;
 
         public Main()
         {
@@ -151,7 +172,7 @@ namespace TowerOperator
             // KeyPress and returns false.
             switch (key)
             {
-                case KeyboardKey.Ctrl:
+                case KeyboardKey.Control:
                 _controlDown = true;
                 TrackMap.FireCommandEvent("CtrlDown");
                 break;
@@ -162,16 +183,16 @@ namespace TowerOperator
                 break;
 
                 //Keypad keys move selection relative, 1 unit
-                case KeyboardKey.KP_Left:
+                case KeyboardKey.Left:
                 TrackMap.FireCommandEvent("MoveLeft", ShiftAmount);
                 return true;
-                case KeyboardKey.KP_Right:
+                case KeyboardKey.Right:
                 TrackMap.FireCommandEvent("MoveRight", ShiftAmount);
                 return true;
-                case KeyboardKey.KP_Up:
+                case KeyboardKey.Up:
                 TrackMap.FireCommandEvent("MoveUp", ShiftAmount);
                 return true;
-                case KeyboardKey.KP_Down:
+                case KeyboardKey.Down:
                 TrackMap.FireCommandEvent("MoveDown", ShiftAmount);
                 return true;
 
@@ -224,7 +245,7 @@ namespace TowerOperator
             // always keeps processing it.
             switch (key)
             {
-                case KeyboardKey.Ctrl:
+                case KeyboardKey.Control:
                 _controlDown = false;
                 TrackMap.FireCommandEvent("CtrlUp");
                 break;
@@ -259,7 +280,7 @@ namespace TowerOperator
         void EnableTabs(bool enabled)
         {
             Map.IsEnabled = enabled;
-            Device.IsEnabled = enabled;
+            DeviceTab.IsEnabled = enabled;
             Controller.IsEnabled = enabled;
             Setting.IsEnabled = enabled;
             Help.IsEnabled = enabled;
@@ -338,8 +359,8 @@ namespace TowerOperator
                 break;
 
                 case "LogicalDevices":
-                // The list is re-sorted on every notification, by short location and then by type.
-                LogicalDevices.ItemsSource = MapsVM.LogicalDevices.OrderBy(a => a.LogicalLocation_Short).ThenBy(a => a.Type);
+                // The list is re-sorted on every notification, by name and then by type.
+                LogicalDevices.ItemsSource = MapsVM.LogicalDevices.OrderBy(a => a.LogicalDeviceName).ThenBy(a => a.LogicalDeviceTypeName);
                 break;
 
                 case "Maps":
@@ -372,7 +393,7 @@ namespace TowerOperator
             //reset buttons
             switch (selectionDetail.SelectionType)
             {
-                case SelectionType.Single:
+                case SelectionType.StaticFeature:
                 //can both lock/unlock - can't both lock/unlock; icon change
                 UnlockButton.IsVisible = selectionDetail.AnyLocked;
                 LockButton.IsVisible = !selectionDetail.AnyLocked;
@@ -386,7 +407,7 @@ namespace TowerOperator
                 MatchLeftButton.IsEnabled = MatchRightButton.IsEnabled = false;
                 break;
 
-                case SelectionType.Multiple:
+                case SelectionType.Both:
                 //can't order multiple
                 MatchLeftButton.IsEnabled = MatchRightButton.IsEnabled = selectionDetail.Multiple;
                 //can both lock/unlock - can't both lock/unlock; icon change
@@ -400,7 +421,7 @@ namespace TowerOperator
                 DeleteButton.IsEnabled = !selectionDetail.AnyLocked;
                 break;
 
-                case SelectionType.Locked:
+                case SelectionType.LogicalDevice:
                 //cannot move, order or delete locked; can only lock/unlock; icons don't change
                 UnlockButton.IsVisible = selectionDetail.AnyLocked;
                 LockButton.IsVisible = !selectionDetail.AnyLocked;

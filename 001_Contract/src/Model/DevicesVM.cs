@@ -1175,6 +1175,41 @@ namespace Contract.Model
 			}
 		}
 
+		/// <summary>
+		/// The controllers page calls these with callbacks: complete on success; on failure the
+		/// message reaches exception as an Exception, then fail runs.
+		/// </summary>
+		public void ForgetController(Action<Exception> exception, Action complete, Action fail)
+		{
+			Report(DeleteSelectedController(out var message), message, exception, complete, fail);
+		}
+
+		public void ClearAllControllers(Action<Exception> exception, Action complete, Action fail)
+		{
+			Report(ClearControllers(out var message), message, exception, complete, fail);
+		}
+
+		public void ExportControllers(string fileName, Action<Exception> exception, Action<string> complete, Action fail)
+		{
+			Report(ExportControllers(fileName, out var message), message, exception, () => complete(fileName), fail);
+		}
+
+		public void ImportControllers(string fileName, Action<Exception> exception, Action<string> complete, Action fail)
+		{
+			Report(ImportControllers(fileName, out var message), message, exception, () => complete(fileName), fail);
+		}
+
+		static void Report(bool success, string message, Action<Exception> exception, Action complete, Action fail)
+		{
+			if (success)
+				complete();
+			else
+			{
+				exception(new Exception(message));
+				fail();
+			}
+		}
+
 		  public IEnumerable<ImportFileVM> GetDeviceImportFiles()
 		  {
 			  var fileService = DependencyService.Get<IFileService>();
