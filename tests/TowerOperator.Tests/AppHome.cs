@@ -8,7 +8,7 @@ namespace TowerOperator.Tests
 {
     /// <summary>
     /// Points HOME and the working folder at a fresh folder, so each test gets its own database
-    /// and Downloads folder.
+    /// and Downloads folder; Start then starts the app there as the host does.
     /// </summary>
     public static class AppHome
     {
@@ -19,6 +19,16 @@ namespace TowerOperator.Tests
             Environment.SetEnvironmentVariable("HOME", home);
             Directory.SetCurrentDirectory(home);
             return home;
+        }
+
+        public static AndroidHost.Device Start(params string[] args)
+        {
+            Fresh();
+            // An alert an earlier test left open belongs to its app, not to this one.
+            while (Xamarin.Forms.Platform.Android.Platform.AnswerAlert(false))
+            {
+            }
+            return AndroidHost.Device.Start(args);
         }
     }
 }

@@ -1,7 +1,7 @@
 using Contract.Interface;
 using Xamarin.Forms;
 
-namespace TowerOperator.Android
+namespace TowerOperator.Droid
 {
     /// <summary>
     /// Platform side of IInfoService; the address is held in a static field, so every instance
