@@ -503,8 +503,8 @@ namespace TowerOperator
 
             Task.Run(() =>
             {
-                // The file name entry is read on the worker thread.
-                message = DevicesVM.ExportDevices(ExportDevicesFileNameTextBox.Text, out message) ? null : message;
+                // The file name entry is read on the worker thread and checked before the export.
+                message = MapsVM.ValidateFileName(ExportDevicesFileNameTextBox.Text, out message) && DevicesVM.ExportDevices(ExportDevicesFileNameTextBox.Text, out message) ? null : message;
 
                 Dispatcher.BeginInvokeOnMainThread(async () =>
                 {
@@ -608,7 +608,7 @@ namespace TowerOperator
             {
                 // Imported devices are merged into the existing ones by the view model; a null
                 // message means success.
-                message = DevicesVM.ImportDevices(ImportDevicesFileNameTextBox.Text, out message) ? null : message;
+                message = MapsVM.ValidateFileName(ImportDevicesFileNameTextBox.Text, out message) && DevicesVM.ImportDevices(ImportDevicesFileNameTextBox.Text, out message) ? null : message;
 
                 Dispatcher.BeginInvokeOnMainThread(async () =>
                 {

@@ -414,15 +414,15 @@ namespace Contract.Model
 		}
 
 		/// <summary>
-		/// A null id clears the selection. Otherwise SelectedOperatingNet must be set, and ShowAll
-		/// is passed on to the repository query.
+		/// A null id clears the selection. Without an operating net no capabilities are offered, and
+		/// ShowAll is passed on to the repository query.
 		/// </summary>
 		public void UpdateSelectedDeviceDetail(int? selectedLogicalDeviceId)
 		{
 			if (selectedLogicalDeviceId != null)
 			{
                 var logicalDevice = Repository.GetLogicalDeviceConfig(selectedLogicalDeviceId.Value,
-                                                        _settingsVM.SelectedOperatingNet.ControllerNetId,
+                                                        _settingsVM.SelectedOperatingNet?.ControllerNetId ?? 0,
                                                         ShowAll
                                                         );
                 logicalDevice.LogicalDeviceTypeName = Resources.GetString(logicalDevice.LogicalDeviceTypeName) ?? logicalDevice.LogicalDeviceTypeName;
@@ -637,6 +637,12 @@ namespace Contract.Model
 			if (string.IsNullOrEmpty(name) || string.IsNullOrWhiteSpace(name))
 			{
 				message = Resources.GetString("MSG_DEVICES_CREATE_NAMEEMPTY");
+				return false;
+			}
+			else if (_logicalDevices.Any(ld => ld.LogicalDeviceName == name))
+			{
+				// Import matches devices by name, so a name is held by one device only.
+				message = Resources.GetString("MSG_DEVICES_CREATE_NAMEEXISTS");
 				return false;
 			}
 			else
@@ -1191,12 +1197,25 @@ namespace Contract.Model
 
 		public void ExportControllers(string fileName, Action<Exception> exception, Action<string> complete, Action fail)
 		{
-			Report(ExportControllers(fileName, out var message), message, exception, () => complete(fileName), fail);
+			string message;
+			Report(ValidFileName(fileName, out message) && ExportControllers(fileName, out message), message, exception, () => complete(fileName), fail);
 		}
 
 		public void ImportControllers(string fileName, Action<Exception> exception, Action<string> complete, Action fail)
 		{
-			Report(ImportControllers(fileName, out var message), message, exception, () => complete(fileName), fail);
+			string message;
+			Report(ValidFileName(fileName, out message) && ImportControllers(fileName, out message), message, exception, () => complete(fileName), fail);
+		}
+
+		/// <summary>
+		/// The file name is checked first, as for maps and devices; without a file service the
+		/// export or import itself reports that.
+		/// </summary>
+		static bool ValidFileName(string fileName, out string message)
+		{
+			message = string.Empty;
+			var fileService = DependencyService.Get<IFileService>();
+			return fileService == null || fileService.IsValidFileName(fileName, out message);
 		}
 
 		static void Report(bool success, string message, Action<Exception> exception, Action complete, Action fail)
