@@ -1374,6 +1374,7 @@ namespace ControlLib.Droid.Controls
             // arrive.
             _controlDown = false; //workaround for cnt-y
             RecordChangeComplete();
+            InvokeSelectionChange();
         }
 
         private void Undo()
@@ -1381,6 +1382,7 @@ namespace ControlLib.Droid.Controls
             SchematicFeatures = SchematicFeatures.Pop();
             _controlDown = false; //workaround for cnt-z
             RecordChangeComplete();
+            InvokeSelectionChange();
         }
 
         private void LockSelected(bool locked)
@@ -1409,7 +1411,8 @@ namespace ControlLib.Droid.Controls
         {
             var staticFeatures = StaticFeatures.Where(tk => tk.IsSelected).ToArray();
             var capabilities = ActiveFeatures.Where(cb => cb.IsSelected).ToArray();
-            if (capabilities.Any() || (staticFeatures.Any()))
+            // As with the Delete button, a selection that holds a locked item is not deleted.
+            if ((capabilities.Any() || (staticFeatures.Any())) && !SchematicFeatures.Any(sf => sf.IsSelected && sf.IsLocked))
             {
                 RecordSchematicFeatureChange();
                 foreach (var staticFeature in staticFeatures)
@@ -1422,6 +1425,7 @@ namespace ControlLib.Droid.Controls
                     SchematicFeatures.Remove(capability);
                 }
                 RecordChangeComplete();
+                InvokeSelectionChange();
             }
         }
 
@@ -1553,7 +1557,8 @@ namespace ControlLib.Droid.Controls
         {
             var selectedStaticFeatures = StaticFeatures.Where(sf => sf.IsSelected);
             var selectedCapabilities = ActiveFeatures.Where(af => af.IsSelected);
-            if (selectedStaticFeatures.Any() || selectedCapabilities.Any())
+            // As in a drag, a selection that holds a locked item does not move.
+            if ((selectedStaticFeatures.Any() || selectedCapabilities.Any()) && !SchematicFeatures.Any(sf => sf.IsSelected && sf.IsLocked))
             {
                 RecordSchematicFeatureChange();
                 foreach (var selectedStaticFeature in selectedStaticFeatures)

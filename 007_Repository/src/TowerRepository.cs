@@ -537,6 +537,7 @@ namespace Repository
                     StartY = sf.StartY,
                     EndX = sf.EndX,
                     EndY = sf.EndY,
+                    ZValue = sf.ZValue,
                     StaticFeatureType = sf.StaticFeatureType,
                     Text = sf.Text
                 }).ToArray(),

@@ -404,7 +404,7 @@ namespace TowerOperator
                 SendBackButton.IsEnabled = BringFwdButton.IsEnabled = RotateCButton.IsEnabled = RotateCCButton.IsEnabled = !selectionDetail.Multiple && !selectionDetail.AnyLocked;
                 DeleteButton.IsEnabled = !selectionDetail.AnyLocked;
                 //can't match single
-                MatchLeftButton.IsEnabled = MatchRightButton.IsEnabled = false;
+                MatchLeftButton.IsEnabled = MatchRightButton.IsEnabled = selectionDetail.Multiple;
                 break;
 
                 case SelectionType.Both:
@@ -427,9 +427,9 @@ namespace TowerOperator
                 LockButton.IsVisible = !selectionDetail.AnyLocked;
                 UnlockButton.IsEnabled = LockButton.IsEnabled = true;
                 NudgeLeftButton.IsEnabled = NudgeUpButton.IsEnabled = NudgeRightButton.IsEnabled = NudgeDownButton.IsEnabled = !selectionDetail.AnyLocked;
-                // A locked selection can never be reordered or rotated. Nudge and Delete still
-                // follow AnyLocked.
-                SendBackButton.IsEnabled = BringFwdButton.IsEnabled = RotateCCButton.IsEnabled = RotateCButton.IsEnabled = false;
+                // Devices are never reordered; they rotate, nudge and delete unless locked.
+                SendBackButton.IsEnabled = BringFwdButton.IsEnabled = false;
+                RotateCCButton.IsEnabled = RotateCButton.IsEnabled = !selectionDetail.AnyLocked;
                 DeleteButton.IsEnabled = !selectionDetail.AnyLocked;
                 MatchLeftButton.IsEnabled = MatchRightButton.IsEnabled = false;
                 break;

@@ -78,6 +78,7 @@ namespace TowerOperator.Tests
             device.Run("click NewMapButton");
             device.Run("type CreateMapNameTextBox Yard");
             device.Run("click CreateMapContinue");
+            device.Run("wait 1200");
             device.Run("click EditModeButton");
             Assert.Contains("ALERT lock | No help is available for 'lock'.", device.Run("longpress LockButton"));
         }

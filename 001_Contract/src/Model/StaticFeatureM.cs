@@ -36,6 +36,7 @@ namespace Contract.Model
         {
             FeatureId = original.FeatureId;
             RegionMapId = original.RegionMapId;
+            Locked = original.Locked;
             StartX = original.StartX;
             StartY = original.StartY;
             EndX = original.EndX;
