@@ -52,11 +52,11 @@ namespace DiscretesCapability.Droid.Controls
         }
 
         /// <summary>
-        /// The tap location is ignored, so every tap selects "On".
+        /// The tap location is ignored, so every tap selects "Lens", the light's tap function.
         /// </summary>
         public override string GetActiveTapFunction(Point locationPosition)
         {
-            return "On";
+            return "Lens";
         }
     }
 }

@@ -89,5 +89,13 @@ namespace DiscretesCapability.Droid.Controls
 
             base.DrawControl(canvas);
         }
+
+        /// <summary>
+        /// The signals' transitions step the aspects under "Throw".
+        /// </summary>
+        public override string GetActiveTapFunction(Point locationPosition)
+        {
+            return "Throw";
+        }
     }
 }

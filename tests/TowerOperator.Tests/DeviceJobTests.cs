@@ -11,7 +11,7 @@ namespace TowerOperator.Tests
     /// </summary>
     public class DeviceJobTests
     {
-        static string Run(AndroidHost.Device device, params string[] lines)
+        internal static string Run(AndroidHost.Device device, params string[] lines)
         {
             return string.Concat(lines.Select(device.Run));
         }
@@ -20,7 +20,7 @@ namespace TowerOperator.Tests
         /// Makes "Layout" on 127.0.0.first..last the home and operating network, scans its
         /// controllers and opens the Devices tab.
         /// </summary>
-        static AndroidHost.Device WithControllers(int first, int last)
+        internal static AndroidHost.Device WithControllers(int first, int last)
         {
             var device = AppHome.Start("--wifi", "Layout");
             Run(device, "click ScanNetsContinue", "wait 800", "type SA1Entry 127", "type SA2Entry 0", "type SA3Entry 0",
@@ -49,16 +49,16 @@ namespace TowerOperator.Tests
             return device;
         }
 
-        /// <summary>Lets the app run until the screen is as wanted, for up to 5 s, and returns it.</summary>
-        static string Until(AndroidHost.Device device, System.Func<string, bool> wanted)
+        /// <summary>Lets the app run until the screen is as wanted, for up to 5 s (or the given tenths), and returns it.</summary>
+        internal static string Until(AndroidHost.Device device, System.Func<string, bool> wanted, int tenths = 50)
         {
             var screen = device.Run("show");
-            for (var i = 0; i < 50 && !wanted(screen); i++)
+            for (var i = 0; i < tenths && !wanted(screen); i++)
                 screen = Run(device, "wait 100", "show");
             return screen;
         }
 
-        static string Create(AndroidHost.Device device, string name, int type = 0)
+        internal static string Create(AndroidHost.Device device, string name, int type = 0)
         {
             Run(device, "click NewLogicalDevice", "pick NewLogicalDeviceTypePicker " + type, "type NewLogicalDeviceNameTextBox " + name, "click LogicalDeviceCreateContinue");
             // The popup closes on success and shows the message in red otherwise.

@@ -21,7 +21,7 @@ namespace TowerOperator.Tests
             return device;
         }
 
-        private static void NewMap(AndroidHost.Device device, string name)
+        internal static void NewMap(AndroidHost.Device device, string name)
         {
             device.Run("click NewMapButton");
             device.Run("type CreateMapNameTextBox " + name);

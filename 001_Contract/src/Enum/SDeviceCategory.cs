@@ -1,14 +1,11 @@
 namespace Contract.Enum
 {
     /// <summary>
-    /// The standard device categories, by LogicalDeviceCategoryId.
+    /// Device categories by LogicalDeviceCategoryId. Signaling is the category whose devices
+    /// switch track power on and off: the power districts, with their ON/OFF transitions.
     /// </summary>
     public enum SDeviceCategory
     {
-        Switching = 1,
-        Signaling = 2,
-        Lighting = 3,
-        Power = 4,
-        Turntable = 5
+        Signaling = 4
     }
 }
