@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,6 +30,43 @@ namespace TowerOperator.Tests
             {
             }
             return AndroidHost.Device.Start(args);
+        }
+
+        public static string Run(AndroidHost.Device device, params string[] lines)
+        {
+            return string.Concat(lines.Select(device.Run));
+        }
+
+        /// <summary>Lets the app run until the screen is as wanted, for up to 5 s (or the given tenths), and returns it.</summary>
+        public static string Until(AndroidHost.Device device, Func<string, bool> wanted, int tenths = 50)
+        {
+            var screen = device.Run("show");
+            for (var i = 0; i < tenths && !wanted(screen); i++)
+                screen = Run(device, "wait 100", "show");
+            return screen;
+        }
+
+        /// <summary>
+        /// Scans the networks and makes "Layout" the home and operating network on 127.0.0.first..last.
+        /// </summary>
+        public static AndroidHost.Device OnLoopback(int first, int last, string wifi = "Layout")
+        {
+            var device = Start("--wifi", wifi);
+            Run(device, "click ScanNetsContinue", "wait 800", "pick NetworkPicker Layout", "type SA1Entry 127", "type SA2Entry 0", "type SA3Entry 0",
+                "type StartIPEntry " + first, "type EndIPEntry " + last,
+                "pick HomeNetworkPicker Layout", "pick OperatingNetworkPicker Layout", "click SaveSettings", "answer yes");
+            return device;
+        }
+
+        /// <summary>OnLoopback, then the controllers there scanned on the Controllers tab.</summary>
+        public static AndroidHost.Device Scanned(int first, int last)
+        {
+            var device = OnLoopback(first, last);
+            device.Run("click Controller");
+            Until(device, screen => screen.Contains("DeviceScan Button"));
+            Run(device, "click DeviceScan", "click ScanControllersContinue");
+            Until(device, screen => screen.Contains("] 0 Stand-in"));
+            return device;
         }
     }
 }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Controller;
 using Xunit;
+using static TowerOperator.Tests.AppHome;
 
 namespace TowerOperator.Tests
 {
@@ -11,26 +12,12 @@ namespace TowerOperator.Tests
     /// </summary>
     public class DeviceJobTests
     {
-        internal static string Run(AndroidHost.Device device, params string[] lines)
-        {
-            return string.Concat(lines.Select(device.Run));
-        }
-
         /// <summary>
-        /// Makes "Layout" on 127.0.0.first..last the home and operating network, scans its
-        /// controllers and opens the Devices tab.
+        /// Controllers on 127.0.0.first..last scanned, then the Devices tab opened.
         /// </summary>
         internal static AndroidHost.Device WithControllers(int first, int last)
         {
-            var device = AppHome.Start("--wifi", "Layout");
-            Run(device, "click ScanNetsContinue", "wait 800", "type SA1Entry 127", "type SA2Entry 0", "type SA3Entry 0",
-                "type StartIPEntry " + first, "type EndIPEntry " + last,
-                "pick HomeNetworkPicker Layout", "pick OperatingNetworkPicker Layout", "click SaveSettings", "answer yes",
-                "click Controller");
-            Until(device, screen => screen.Contains("DeviceScan Button"));
-            Run(device, "click DeviceScan", "click ScanControllersContinue");
-            Until(device, screen => screen.Contains("] 0 Stand-in"));
-            return Devices(device);
+            return Devices(Scanned(first, last));
         }
 
         /// <summary>A first start with no network, on the Devices tab.</summary>
@@ -47,15 +34,6 @@ namespace TowerOperator.Tests
             device.Run("click DeviceTab");
             Until(device, screen => screen.Contains("NewLogicalDevice Button"));
             return device;
-        }
-
-        /// <summary>Lets the app run until the screen is as wanted, for up to 5 s (or the given tenths), and returns it.</summary>
-        internal static string Until(AndroidHost.Device device, System.Func<string, bool> wanted, int tenths = 50)
-        {
-            var screen = device.Run("show");
-            for (var i = 0; i < tenths && !wanted(screen); i++)
-                screen = Run(device, "wait 100", "show");
-            return screen;
         }
 
         internal static string Create(AndroidHost.Device device, string name, int type = 0)

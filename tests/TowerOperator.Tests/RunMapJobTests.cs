@@ -4,6 +4,7 @@ using Xunit;
 using Looper = Android.OS.Looper;
 using NativeMap = ControlLib.Droid.Controls.TrackMapControl;
 using Platform = Xamarin.Forms.Platform.Android.Platform;
+using static TowerOperator.Tests.AppHome;
 using static TowerOperator.Tests.DeviceJobTests;
 
 namespace TowerOperator.Tests

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Controller;
 using Xunit;
+using static TowerOperator.Tests.AppHome;
 using Looper = Android.OS.Looper;
 
 namespace TowerOperator.Tests
@@ -15,30 +16,6 @@ namespace TowerOperator.Tests
     {
         // A power district on channel 1 (selected first) and a turnout on channel 2.
         static readonly Dictionary<int, int> Channels = new Dictionary<int, int> { { 1, 30 }, { 2, 10 } };
-
-        static string Run(AndroidHost.Device device, params string[] lines)
-        {
-            return string.Concat(lines.Select(device.Run));
-        }
-
-        /// <summary>
-        /// Scans the networks and makes "Layout" the home and operating network on 127.0.0.first..last.
-        /// </summary>
-        static AndroidHost.Device OnLoopback(int first, int last, string wifi = "Layout")
-        {
-            var device = AppHome.Start("--wifi", wifi);
-            Run(device, "click ScanNetsContinue", "wait 800", "pick NetworkPicker Layout", "type SA1Entry 127", "type SA2Entry 0", "type SA3Entry 0",
-                "type StartIPEntry " + first, "type EndIPEntry " + last,
-                "pick HomeNetworkPicker Layout", "pick OperatingNetworkPicker Layout", "click SaveSettings", "answer yes");
-            return device;
-        }
-
-        static AndroidHost.Device Scanned(int first, int last)
-        {
-            var device = OnLoopback(first, last);
-            Run(device, "click Controller", "wait 700", "click DeviceScan", "click ScanControllersContinue", "wait 1000");
-            return device;
-        }
 
         [Fact]
         public void ScannedNetworkAndSettingsAreKeptOverARestart()
