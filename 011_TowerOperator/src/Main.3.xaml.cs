@@ -680,13 +680,13 @@ namespace TowerOperator
 
         #region Settings Tab
 
+        SettingsVM _settingsVM;
+
         /// <summary>
         /// Created lazily on first access. The PropertyChanged handler is attached only after the
         /// first UpdateView, so that initial load does not push values into the pickers through
         /// SettingsVM_PropertyChanged.
         /// </summary>
-        SettingsVM _settingsVM;
-
         public SettingsVM SettingsVM
         {
             get
