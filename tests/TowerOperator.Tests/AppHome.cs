@@ -52,7 +52,9 @@ namespace TowerOperator.Tests
         public static AndroidHost.Device OnLoopback(int first, int last, string wifi = "Layout")
         {
             var device = Start("--wifi", wifi);
-            Run(device, "click ScanNetsContinue", "wait 800", "pick NetworkPicker Layout", "type SA1Entry 127", "type SA2Entry 0", "type SA3Entry 0",
+            device.Run("click ScanNetsContinue");
+            Until(device, screen => !screen.Contains("ScanNetsPopup"));
+            Run(device, "pick NetworkPicker Layout", "type SA1Entry 127", "type SA2Entry 0", "type SA3Entry 0",
                 "type StartIPEntry " + first, "type EndIPEntry " + last,
                 "pick HomeNetworkPicker Layout", "pick OperatingNetworkPicker Layout", "click SaveSettings", "answer yes");
             return device;
