@@ -510,6 +510,7 @@ namespace TowerOperator
 
         public void OnControllersRestartClearApply(object sender, EventArgs e)
         {
+            DevicesVM.ClearRestartCount();
         }
 
         #endregion

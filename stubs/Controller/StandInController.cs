@@ -257,6 +257,9 @@ namespace Controller
                         case "serialNumber":
                             SerialNumber = (int)property.Value;
                             break;
+                        case "restartCount":
+                            RestartCount = (int)property.Value;
+                            break;
                         case "settings":
                             if ((int)property.Value == 0)
                                 FactoryReset();

@@ -110,17 +110,11 @@ namespace TowerOperator.Tests
         }
 
         [Fact]
-        public void AnEmptyOrTakenNameIsRefused()
+        public void AnEmptyNameIsRefused()
         {
             var device = Started();
 
             Assert.Contains("CreateDeviceMessage Label \"Please enter a name for the device.\"", Create(device, ""));
-            Run(device, "click LogicalDeviceCreateCancel");
-            Create(device, "West");
-            var screen = Create(device, "West");
-
-            Assert.Contains("CreateDeviceMessage Label \"A device with this name already exists.\"", screen);
-            Assert.DoesNotContain("1 West", screen);
         }
 
         [Fact]

@@ -166,16 +166,13 @@ namespace TowerOperator.Tests
         }
 
         [Fact]
-        public void AnEmptyOrATakenMapNameIsRefused()
+        public void AnEmptyMapNameIsRefused()
         {
             var device = StartWithMap();
 
             device.Run("click NewMapButton");
             device.Run("click CreateMapContinue");
             Assert.Contains("CreateMapMessage Label \"Please enter a name for the map.\"", device.Run("show"));
-            device.Run("type CreateMapNameTextBox Yard");
-            device.Run("click CreateMapContinue");
-            Assert.Contains("CreateMapMessage Label \"A map with this name already exists.\"", device.Run("show"));
             Assert.Single(new SQLiteService().GetRegionMapSummaries());
         }
 

@@ -22,15 +22,14 @@ namespace TowerOperator.Tests
         {
             var device = OnLoopback(31, 32);
             Run(device, "click SettingsGeneral", "pick WifiTimeoutPicker 2000", "pick PowerOffDisconnectPicker Yes",
-                "pick AllowUnimpMapConnectPicker Yes", "pick DisconnectedPowerChangePicker Yes", "type TapAmountEntry 4",
-                "pick SpeedUnitsPicker Kilometres", "click SaveSettings", "answer yes", "quit");
+                "pick AllowUnimpMapConnectPicker Yes", "pick DisconnectedPowerChangePicker Yes", "click SaveSettings", "answer yes", "quit");
 
             device = AndroidHost.Device.Start("--wifi", "Layout");
             var general = Run(device, "click Setting", "show");
             var networks = Run(device, "click SettingsNetworks", "show");
 
             foreach (var shown in new[] { "WifiTimeoutPicker Picker \"2000\"", "PowerOffDisconnectPicker Picker \"Yes\"", "AllowUnimpMapConnectPicker Picker \"Yes\"",
-                                          "DisconnectedPowerChangePicker Picker \"Yes\"", "TapAmountEntry Entry \"4\"", "SpeedUnitsPicker Picker \"Kilometres\"" })
+                                          "DisconnectedPowerChangePicker Picker \"Yes\"" })
                 Assert.Contains(shown, general);
             foreach (var shown in new[] { "NetworkPicker Picker \"Layout\"", "NetTypePicker Picker \"Infrastructure AP\"", "SA1Entry Entry \"127\"", "SA2Entry Entry \"0\"",
                                           "SA3Entry Entry \"0\"", "StartIPEntry Entry \"31\"", "EndIPEntry Entry \"32\"", "HomeNetworkPicker Picker \"Layout\"", "OperatingNetworkPicker Picker \"Layout\"" })
@@ -95,11 +94,13 @@ namespace TowerOperator.Tests
         [Fact]
         public void ChangesToAControllerReachIt()
         {
-            using (var controller = new StandInController("127.0.0.31", Channels))
+            using (var controller = new StandInController("127.0.0.31", Channels) { RestartCount = 5 })
             {
                 controller.Start();
                 var device = Scanned(31, 31);
 
+                Run(device, "click RestartCountClear", "wait 500");
+                Assert.Equal(0, controller.RestartCount);
                 Run(device, "type NewNameEntry Siding", "type NewSerialNumberEntry 12345678", "click ControllerTuningsApply", "wait 500");
                 Assert.Equal(("Siding", 12345678), (controller.Name, controller.SerialNumber));
                 Assert.Contains("ALERT Tunings sent", Run(device, "type \"Current Offset (0-100)\" 42", "click ApplyTunings"));

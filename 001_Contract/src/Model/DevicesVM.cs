@@ -639,12 +639,6 @@ namespace Contract.Model
 				message = Resources.GetString("MSG_DEVICES_CREATE_NAMEEMPTY");
 				return false;
 			}
-			else if (_logicalDevices.Any(ld => ld.LogicalDeviceName == name))
-			{
-				// Import matches devices by name, so a name is held by one device only.
-				message = Resources.GetString("MSG_DEVICES_CREATE_NAMEEXISTS");
-				return false;
-			}
 			else
 			{
 				try
@@ -803,6 +797,21 @@ namespace Contract.Model
 
             var setName = new { command = new { channel = 0, name = newName } };
             WifiControllerService.SendData(setName, 
+                                            SelectedController.IPAddress, "/config?command=settings",
+                                            () => {
+                                                SaveToFlash(0, "settings");
+                                                Device.BeginInvokeOnMainThread(() => {
+                                                        UpdateView();
+                                                    }
+                                                );
+                                            }
+            );
+        }
+
+        public void ClearRestartCount()
+        {
+            var clearRestartCount = new { command = new { channel = 0, restartCount = 0 } };
+            WifiControllerService.SendData(clearRestartCount,
                                             SelectedController.IPAddress, "/config?command=settings",
                                             () => {
                                                 SaveToFlash(0, "settings");

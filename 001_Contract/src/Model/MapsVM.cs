@@ -324,13 +324,6 @@ namespace Contract.Model
                 // in the "name empty" message.
                 if (!string.IsNullOrEmpty(mapName) && !string.IsNullOrWhiteSpace(mapName))
                 {
-                    // Import matches maps by name, so a name is held by one map only.
-                    if (Maps.Any(mp => mp.RegionName == mapName))
-                    {
-                        message = Resources.GetString("MSG_MAP_IMPORT_ALREADYEXISTS");
-                        return false;
-                    }
-
                     // create a new map model
                     int nextId = Maps.Any() ? Maps.Max(mp => mp.RegionMapId) + 1 : 1;
                     var mapSummary = new RegionMapM { RegionMapId = nextId, RegionName = mapName };

@@ -186,31 +186,6 @@ namespace Contract.ViewModel.Settings
             }
         }
 
-        private int _tapAmount = 1;
-        public int TapAmount
-        {
-            get { return _tapAmount; }
-            set
-            {
-                _tapAmount = value;
-                NotifyPropertyChanged("TapAmount");
-            }
-        }
-
-        /// <summary>
-        /// The index of the speed units picker: 0 miles, 1 kilometres.
-        /// </summary>
-        private int _speedUnits = 0;
-        public int SpeedUnits
-        {
-            get { return _speedUnits; }
-            set
-            {
-                _speedUnits = value;
-                NotifyPropertyChanged("SpeedUnits");
-            }
-        }
-
         public SettingsVM()
         { }
 
@@ -280,16 +255,6 @@ namespace Contract.ViewModel.Settings
                         {
                             AllowDisconnectedPowerChange = (disconnectPower) ? 1 : 0;
                         }
-                        break;
-                    case "TapAmount":
-                        int tapAmount;
-                        if (int.TryParse(setting.Value, out tapAmount))
-                            TapAmount = tapAmount;
-                        break;
-                    case "SpeedUnits":
-                        int speedUnits;
-                        if (int.TryParse(setting.Value, out speedUnits))
-                            SpeedUnits = speedUnits;
                         break;
                     default:
                         break;
@@ -461,16 +426,6 @@ namespace Contract.ViewModel.Settings
             {
                 DisplayName = "AllowDisconnectedPowerChange",
                 Value = (AllowDisconnectedPowerChange == 1)?"true":"false"
-            };
-            yield return new SettingM()
-            {
-                DisplayName = "TapAmount",
-                Value = TapAmount.ToString()
-            };
-            yield return new SettingM()
-            {
-                DisplayName = "SpeedUnits",
-                Value = SpeedUnits.ToString()
             };
         }
 
