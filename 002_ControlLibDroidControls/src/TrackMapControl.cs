@@ -154,6 +154,7 @@ namespace ControlLib.Droid.Controls
             _scale = 1;
             _scaleFocusX = 0;
             _scaleFocusY = 0;
+            UpdateScaleMatrices();
         }
 
         private void RecordSchematicFeatureChange()
@@ -257,9 +258,9 @@ namespace ControlLib.Droid.Controls
             StaticFeaturepaint.TextAlign = Paint.Align.Center;
             canvas.Translate((float)_scrollX, (float)_scrollY);
             canvas.Scale((float)_scale, (float)_scale, (float)(_scaleFocusX - _scrollX), (float)(_scaleFocusY - _scrollY));
-            // Replace discards any clip inherited from the parent and keeps only the fixed canvas
+            // Intersect keeps any clip inherited from the parent and limits it to the fixed canvas
             // area.
-            canvas.ClipRect(0, 0, (float)DefaultCanvasWidth, (float)DefaultCanvasHeight, Region.Op.Replace);
+            canvas.ClipRect(0, 0, (float)DefaultCanvasWidth, (float)DefaultCanvasHeight, Region.Op.Intersect);
             RectF viewPort = new RectF(0, 0, canvas.Width, canvas.Height);
             // The viewport is converted with the inverse of the pan/zoom matrix, so that only
             // canvas content that is actually visible is drawn.
@@ -1266,21 +1267,21 @@ namespace ControlLib.Droid.Controls
                     break;
                 default:
                     {
-                        // Unknown commands pass args[0] to selected controls as a key press. Once
-                        // one control reports a change, the || skips OnKeyPress for the rest.
+                        // Unknown commands pass args[0] to every selected control as a key press.
                         if (args.Length > 0)
                         {
                             var sendRedraw = false;
+                            // Taken before the key press changes the models, and kept only if it
+                            // does, so undo returns to it.
+                            var snapshot = new SchematicFeatureCollection(SchematicFeatures);
                             foreach (var feature in SchematicFeatures.Where(scf => scf.IsSelected))
                             {
-                                sendRedraw = sendRedraw || feature.Control.OnKeyPress((KeyboardKey)args[0], _shiftDown);
+                                sendRedraw |= feature.Control.OnKeyPress((KeyboardKey)args[0], _shiftDown);
                             }
 
                             if (sendRedraw)
                             {
-                                // The snapshot is taken after the key press has already changed
-                                // the models.
-                                RecordSchematicFeatureChange();
+                                SchematicFeatures.Push(snapshot);
                                 Invalidate();
                                 RecordChangeComplete();
                             }
@@ -1513,10 +1514,11 @@ namespace ControlLib.Droid.Controls
         /// </summary>
         private void MatchRight()
         {
-            RecordSchematicFeatureChange();
             var selectedStaticFeatures = StaticFeatures.Where(sf => sf.IsSelected);
-            // Max throws when no static feature is selected, after history has already been
-            // pushed.
+            // With no static feature selected there is nothing to match, and no history is pushed.
+            if (!selectedStaticFeatures.Any())
+                return;
+            RecordSchematicFeatureChange();
             var max = selectedStaticFeatures.Max(sf => sf.StaticFeatureM.EndX >= sf.StaticFeatureM.StartX ? sf.StaticFeatureM.EndX : sf.StaticFeatureM.StartX);
             foreach (var selectedStaticFeature in selectedStaticFeatures)
             {
@@ -1535,8 +1537,10 @@ namespace ControlLib.Droid.Controls
 
         private void MatchLeft()
         {
-            RecordSchematicFeatureChange();
             var selectedStaticFeatures = StaticFeatures.Where(sf => sf.IsSelected);
+            if (!selectedStaticFeatures.Any())
+                return;
+            RecordSchematicFeatureChange();
             var min = selectedStaticFeatures.Min(sf => sf.StaticFeatureM.StartX <= sf.StaticFeatureM.EndX ? sf.StaticFeatureM.StartX : sf.StaticFeatureM.EndX);
             foreach (var selectedStaticFeature in selectedStaticFeatures)
             {
@@ -2111,13 +2115,13 @@ namespace ControlLib.Droid.Controls
             }
 
             /// <summary>
-            /// Saves a copy of the current state and clears redo, so any new edit throws away the
-            /// redo branch. Call it before changing the models, because the copy is taken at call
-            /// time.
+            /// Saves a copy of the current state, or the snapshot given, and clears redo, so any
+            /// new edit throws away the redo branch. Call it before changing the models, because
+            /// the copy is taken at call time.
             /// </summary>
-            public void Push()
+            public void Push(SchematicFeatureCollection snapshot = null)
             {
-                _history.Push(new SchematicFeatureCollection(this));
+                _history.Push(snapshot ?? new SchematicFeatureCollection(this));
                 _redo.Clear();
             }
 

@@ -424,9 +424,9 @@ namespace PowerDistrictCapability.Droid.Controls
             switch (e.PropertyName)
             {
                 case "Attributes":
-                    this.Up = UpAttribute.AttributeValue;
-                    this.Presence = PresenceAttribute.AttributeValue;
-                    this.Current = CurrentAttribute.AttributeValue;
+                    this.Up = UpAttribute?.AttributeValue ?? this.Up;
+                    this.Presence = PresenceAttribute?.AttributeValue ?? this.Presence;
+                    this.Current = CurrentAttribute?.AttributeValue ?? this.Current;
                     break;
             }
         }

@@ -525,17 +525,17 @@ namespace PowerDistrictCapability.Droid.Controls
         }
 
         /// <summary>
-        /// On an "Attributes" change all three values are re-read, which requires UpAttribute,
-        /// PresenceAttribute and CurrentAttribute to have been assigned already.
+        /// On an "Attributes" change all three values are re-read; a value whose attribute the
+        /// device lacks is kept.
         /// </summary>
         protected override void MappedLogicalDeviceVM_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             switch (e.PropertyName)
             {
                 case "Attributes":
-                    Up = UpAttribute.AttributeValue;
-                    Presence = PresenceAttribute.AttributeValue;
-                    Current = CurrentAttribute.AttributeValue;
+                    Up = UpAttribute?.AttributeValue ?? Up;
+                    Presence = PresenceAttribute?.AttributeValue ?? Presence;
+                    Current = CurrentAttribute?.AttributeValue ?? Current;
                     break;
                 default:
                     break;
@@ -680,9 +680,9 @@ namespace PowerDistrictCapability.Droid.Controls
         /// </summary>
         public override string GetActiveTapFunction(Point locationPosition)
         {
-            // The tap is converted into the coordinates of the shape path before being tested
-            // against its bounds.
-            var locationPoint = new PointF((float)(locationPosition.X - Left - controlBlockLeftPos), (float)(locationPosition.Y - Top - controlBlockTopPos));
+            // The tap is converted into the coordinates of the shape path, with the same offsets as
+            // DrawControl, before being tested against its bounds.
+            var locationPoint = new PointF((float)(locationPosition.X - Left - controlBlockLeftPos - ArrowWidth / 2), (float)(locationPosition.Y - Top - controlBlockTopPos));
             var pathBounds = new RectF();
             // The arrow's bounds are used for the block as well. Both shapes are centred squares,
             // the block lying inside the arrow's 30 x 30 box.

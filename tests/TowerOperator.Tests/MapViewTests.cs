@@ -78,6 +78,41 @@ namespace TowerOperator.Tests
             Assert.Empty(Ui.TakeCrashes());
         }
 
+        [Fact]
+        public void ATypedKeyReachesEverySelectedLabelAndUndoTakesItBack()
+        {
+            foreach (var x in new[] { 100, 300 })
+            {
+                Ui.Invoke(() => _map.SelectedToolboxItem = new ToolboxItem { ToolboxItemType = ToolboxItemType.StaticFeature, StaticFeatureType = StaticFeatureType.Label });
+                Tap(x, 100);
+            }
+            Ui.Invoke(() => _map.SelectedToolboxItem = null);
+            Ui.Invoke(() => _map.ProcessCommand("SelAll", new object[0]));
+            Ui.WaitIdle();
+
+            Ui.Invoke(() => _map.ProcessCommand("KeyPress", new object[] { KeyboardKey.A }));
+            Assert.Equal(new[] { "a", "a" }, Texts());
+            Ui.Invoke(() => _map.ProcessCommand("Undo", new object[0]));
+            Ui.WaitIdle();
+            Assert.Equal(new string[] { null, null }, Texts());
+
+            // Matching needs a selected track or label; with none it changes nothing.
+            Ui.Invoke(() => _map.ProcessCommand("MatchRight", new object[0]));
+            Ui.Invoke(() => _map.ProcessCommand("MatchLeft", new object[0]));
+            Assert.Empty(Ui.TakeCrashes());
+        }
+
+        [Fact]
+        public void AMapOpenedAfterPanningTakesTapsWhereTheyFall()
+        {
+            Ui.Invoke(() => _map.OnScroll(-50, -20));
+            Ui.Invoke(() => _map.RegionMapId = 8);
+
+            Ui.Invoke(() => _map.SelectedToolboxItem = new ToolboxItem { ToolboxItemType = ToolboxItemType.StaticFeature, StaticFeatureType = StaticFeatureType.Track });
+            Tap(100, 100);
+            Assert.Equal("100,100-200,100", Ends());
+        }
+
         [Theory]
         [InlineData(Keycode.CtrlRight, KeyboardKey.Control)]
         [InlineData(Keycode.ShiftLeft, KeyboardKey.Shift)]
@@ -91,6 +126,11 @@ namespace TowerOperator.Tests
         public void AndroidKeysMapToTheAppsKeys(Keycode keycode, KeyboardKey key)
         {
             Assert.Equal(key, Keyboard.GetKey(keycode));
+        }
+
+        private string[] Texts()
+        {
+            return Ui.Invoke(() => _map.StaticFeatures.Select(f => f.StaticFeatureM.Text).ToArray());
         }
 
         private string Ends()
