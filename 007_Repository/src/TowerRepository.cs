@@ -514,6 +514,9 @@ namespace Repository
                 }));
                 _repository.UpdateLogicalDeviceControlMappings(logicalDevice.ControlMappings.Select(ldcm => {
                     ldcm.LogicalDeviceId = existingLogicalDevice.LogicalDeviceId;
+                    // As for a new device, the imported controller id becomes the local one; a
+                    // controller not imported or found leaves the control unmapped.
+                    ldcm.ControllerId = ldcm.ControllerId.HasValue && controllerDictionary.ContainsKey(ldcm.ControllerId.Value) ? controllerDictionary[ldcm.ControllerId.Value] : (int?)null;
                     return ldcm;
                 }));
             }
@@ -600,14 +603,15 @@ namespace Repository
                         mld.RegionMapId = map.RegionMapId;
                         // Devices are resolved by LogicalDeviceKey rather than by id, because
                         // local device ids differ from the exported ones. A device whose key is
-                        // unknown is not stored.
+                        // unknown is not stored, but its id is still used up, so no other feature
+                        // takes the connects that name it.
                         var logicalDevice = _repository.GetLogicalDeviceByKey(mld.LogicalDeviceKey);
                         if (logicalDevice != null)
                         {
                             mld.LogicalDeviceId = logicalDevice.LogicalDeviceId;
                             _repository.CreateMappedLogicalDevice(mld);
-                            nextFeatureId++;
                         }
+                        nextFeatureId++;
                     }
                 }
                 if (map.StaticFeatures != null)

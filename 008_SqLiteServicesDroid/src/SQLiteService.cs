@@ -27,9 +27,10 @@ namespace SqLiteServices.Droid
 
             var path = Path.Combine(documentsPath, sqliteFilename);
 
+            SQLiteConnection conn = null;
             try
             {
-                var conn = new SQLiteConnection(path,
+                conn = new SQLiteConnection(path,
                     SQLiteOpenFlags.Create |
                     SQLiteOpenFlags.ReadWrite |
                     SQLiteOpenFlags.FullMutex, storeDateTimeAsTicks: true);
@@ -64,7 +65,10 @@ namespace SqLiteServices.Droid
             }
             catch (Exception)
             {
-                return null;
+                // The cause reaches the caller, and a connection opened before the failure is
+                // closed, so it keeps no file handle or lock.
+                conn?.Dispose();
+                throw;
             }
         }
 
@@ -978,8 +982,8 @@ where ldtca.LogicalDeviceTypeControlId = ?", logicalDeviceTypeControlId);
             using(var cn = GetConnection())
             {
                 // Ids are materialised with ToArray before deleting. Child rows in
-                // MappedLogicalDeviceM and StaticFeatureM go first, then every FeatureM row of the
-                // region, and last the region itself.
+                // MappedLogicalDeviceM and StaticFeatureM go first, then the region's connects and
+                // every FeatureM row of the region, and last the region itself.
                 foreach(var featureId in cn.Query<FeatureM>(
                     @"select f.* from MappedLogicalDeviceM mld 
 inner join FeatureM f on f.FeatureId = mld.FeatureId where f.RegionMapId = ?", regionMapId).Select(f => f.FeatureId).ToArray())
@@ -991,6 +995,7 @@ inner join FeatureM f on f.FeatureId = mld.FeatureId where f.RegionMapId = ?", r
                 {
                     cn.Execute(@"delete from StaticFeatureM where FeatureId = ?", featureId);
                 }
+                cn.Execute("delete from FeatureConnectM where RegionMapId = ?", regionMapId);
                 cn.Execute(@"delete from FeatureM where RegionMapId = ?", regionMapId);
                 cn.Execute("delete from RegionMapM where RegionMapId = ?", regionMapId);
             }

@@ -166,6 +166,22 @@ namespace TowerOperator.Tests
         }
 
         [Fact]
+        public void AnExportThatCannotBeWrittenShowsItsFailure()
+        {
+            var device = StartWithMap();
+            // A folder already takes the file's name, so the file cannot be written.
+            Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Download", "yard.tom"));
+
+            device.Run("click ExportMapButton");
+            device.Run("type ExportMapFileNameTextBox yard");
+            device.Run("click ExportMapContinue");
+            device.Run("wait 1100");
+            var screen = device.Run("show");
+            Assert.Contains("ExportMapPopup", screen);
+            Assert.Matches("ExportMapMessage Label \"[^\"]+\" color=#FFFF8A80", screen);
+        }
+
+        [Fact]
         public void AnEmptyMapNameIsRefused()
         {
             var device = StartWithMap();

@@ -35,8 +35,9 @@ namespace FileService.Droid
             }
             catch (Exception)
             {
+                // A failed write reaches the caller, whose own catch reports it.
+                throw;
             }
-            // Returns true even when writing failed.
             return true;
         }
 
