@@ -397,7 +397,7 @@ namespace TowerOperator
             MapPicker.IsEnabled = !_editMode;
             Connect.IsEnabled = !_editMode;
 
-            PowerOnButton.IsEnabled = !_editMode && (MapsVM.SelectedMap?.IncludesPower == true);
+            PowerOnButton.IsEnabled = PowerOffButton.IsEnabled = !_editMode && (_isConnected || SettingsVM.AllowDisconnectedPowerChange == 1) && (MapsVM.SelectedMap?.IncludesPower == true);
             EnableTabs(!_editMode);
 
             if (!_editMode)
@@ -466,31 +466,39 @@ namespace TowerOperator
             // cannot be submitted twice or cancelled halfway.
             CreateMapContinue.IsEnabled = false;
             CreateMapCancel.IsEnabled = false;
+            // The name is read here on the main thread; the controls are changed back on it too.
+            var name = CreateMapNameTextBox.Text;
             Task.Run(() =>
             {
-                if (MapsVM.CreateNew(CreateMapNameTextBox.Text, out int newMapId, out message))
+                if (MapsVM.CreateNew(name, out int newMapId, out message))
                 {
-                    // The new map is looked up by the id that CreateNew returns and selected on
-                    // the main thread. If no map has that id, the picker selection becomes null.
-                    Device.BeginInvokeOnMainThread(() => { MapPicker.SelectedItem = MapsVM.Maps.FirstOrDefault(reg => reg.RegionMapId == newMapId); });
-                    CreateMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_CREATE_SUCCESS;
-                    CreateMapMessage.TextColor = ConfirmMessageColor;
-                    CreateMapNameTextBox.Text = string.Empty;
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        // The new map is looked up by the id that CreateNew returns. If no map has
+                        // that id, the picker selection becomes null.
+                        MapPicker.SelectedItem = MapsVM.Maps.FirstOrDefault(reg => reg.RegionMapId == newMapId);
+                        CreateMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_CREATE_SUCCESS;
+                        CreateMapMessage.TextColor = ConfirmMessageColor;
+                        CreateMapNameTextBox.Text = string.Empty;
 
-                    // The one-second pause leaves the success message on screen before the popup
-                    // closes.
-                    Task.Delay(1000).Wait();
+                        // The one-second pause leaves the success message on screen before the popup
+                        // closes.
+                        await Task.Delay(1000);
 
-                    DisableForMapsSpecialFunction(false);
-                    CreateMapPopup.IsVisible = false;
+                        DisableForMapsSpecialFunction(false);
+                        CreateMapPopup.IsVisible = false;
+                    });
                 }
                 else
                 {
-                    CreateMapMessage.TextColor = ErrorMessageColor;
-                    CreateMapMessage.Text = message;
-                    // On failure the popup stays open with the message, and both buttons are
-                    // re-enabled so the user can retry or cancel.
-                    CreateMapContinue.IsEnabled = CreateMapCancel.IsEnabled = true;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        CreateMapMessage.TextColor = ErrorMessageColor;
+                        CreateMapMessage.Text = message;
+                        // On failure the popup stays open with the message, and both buttons are
+                        // re-enabled so the user can retry or cancel.
+                        CreateMapContinue.IsEnabled = CreateMapCancel.IsEnabled = true;
+                    });
                 }
             });
         }
@@ -528,25 +536,31 @@ namespace TowerOperator
                 var oldMapId = MapsVM.SelectedMap?.RegionMapId;
                 if (MapsVM.DeleteSelected(out message))
                 {
-                    // The picker is moved to the id of the deleted map in oldMapId. If that id is
-                    // no longer in Maps, the selection becomes null.
-                    Device.BeginInvokeOnMainThread(() => { MapPicker.SelectedItem = MapsVM.Maps.FirstOrDefault(reg => reg.RegionMapId == oldMapId); });
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        // The picker is moved to the id of the deleted map in oldMapId. If that id
+                        // is no longer in Maps, the selection becomes null.
+                        MapPicker.SelectedItem = MapsVM.Maps.FirstOrDefault(reg => reg.RegionMapId == oldMapId);
 
-                    DeleteMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_DELETE_SUCCESS;
-                    DeleteMapMessage.TextColor = ConfirmMessageColor;
+                        DeleteMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_DELETE_SUCCESS;
+                        DeleteMapMessage.TextColor = ConfirmMessageColor;
 
-                    // The pause keeps the success message readable before the popup closes.
-                    Task.Delay(1000).Wait();
+                        // The pause keeps the success message readable before the popup closes.
+                        await Task.Delay(1000);
 
-                    DisableForMapsSpecialFunction(false);
-                    DeleteMapPopup.IsVisible = false;
+                        DisableForMapsSpecialFunction(false);
+                        DeleteMapPopup.IsVisible = false;
+                    });
                 }
                 else
                 {
-                    DeleteMapMessage.TextColor = ErrorMessageColor;
-                    DeleteMapMessage.Text = message;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        DeleteMapMessage.TextColor = ErrorMessageColor;
+                        DeleteMapMessage.Text = message;
 
-                    DeleteMapContinue.IsEnabled = DeleteMapCancel.IsEnabled = true;
+                        DeleteMapContinue.IsEnabled = DeleteMapCancel.IsEnabled = true;
+                    });
                 }
             });
         }
@@ -578,26 +592,33 @@ namespace TowerOperator
             RenameMapMessage.TextColor = InfoMessageColor;
             RenameMapContinue.IsEnabled = false;
             RenameMapCancel.IsEnabled = false;
+            var newName = MapNewName.Text;
             Task.Run(() =>
             {
                 // The rename applies to the currently selected map, and only the new name is
                 // passed.
-                if (MapsVM.RenameSelected(MapNewName.Text, out message))
+                if (MapsVM.RenameSelected(newName, out message))
                 {
-                    RenameMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_RENAME_SUCCESS;
-                    RenameMapMessage.TextColor = ConfirmMessageColor;
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        RenameMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_RENAME_SUCCESS;
+                        RenameMapMessage.TextColor = ConfirmMessageColor;
 
-                    Task.Delay(1000).Wait();
+                        await Task.Delay(1000);
 
-                    DisableForMapsSpecialFunction(false);
-                    RenameMapPopup.IsVisible = false;
+                        DisableForMapsSpecialFunction(false);
+                        RenameMapPopup.IsVisible = false;
+                    });
                 }
                 else
                 {
-                    RenameMapMessage.TextColor = ErrorMessageColor;
-                    RenameMapMessage.Text = message;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        RenameMapMessage.TextColor = ErrorMessageColor;
+                        RenameMapMessage.Text = message;
 
-                    RenameMapContinue.IsEnabled = RenameMapCancel.IsEnabled = true;
+                        RenameMapContinue.IsEnabled = RenameMapCancel.IsEnabled = true;
+                    });
                 }
             });
         }
@@ -641,24 +662,30 @@ namespace TowerOperator
                 ExportMapMessage.TextColor = InfoMessageColor;
                 ExportMapContinue.IsEnabled = false;
                 ExportMapCancel.IsEnabled = false;
+                // The name is read on the main thread, as it was checked.
+                var fileName = ExportMapFileNameTextBox.Text;
                 Task.Run(() =>
                 {
-                    // The name is read again inside the task. The text box stays enabled during
-                    // export, so it is read at that moment.
-                    if (MapsVM.ExportSelectedMap(ExportMapFileNameTextBox.Text, out message))
+                    if (MapsVM.ExportSelectedMap(fileName, out message))
                     {
-                        ExportMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_EXPORT_SUCCESS;
-                        ExportMapMessage.TextColor = ConfirmMessageColor;
+                        Device.BeginInvokeOnMainThread(async () =>
+                        {
+                            ExportMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_EXPORT_SUCCESS;
+                            ExportMapMessage.TextColor = ConfirmMessageColor;
 
-                        Task.Delay(1000).Wait();
-                        DisableForMapsSpecialFunction(false);
-                        ExportMapPopup.IsVisible = false;
+                            await Task.Delay(1000);
+                            DisableForMapsSpecialFunction(false);
+                            ExportMapPopup.IsVisible = false;
+                        });
                     }
                     else
                     {
-                        ExportMapMessage.TextColor = ErrorMessageColor;
-                        ExportMapMessage.Text = message;
-                        ExportMapContinue.IsEnabled = ExportMapCancel.IsEnabled = true;
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            ExportMapMessage.TextColor = ErrorMessageColor;
+                            ExportMapMessage.Text = message;
+                            ExportMapContinue.IsEnabled = ExportMapCancel.IsEnabled = true;
+                        });
                     }
                 });
             }
@@ -711,29 +738,36 @@ namespace TowerOperator
                 ImportMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_IMPORT_IMPORTING;
                 ImportMapMessage.TextColor = InfoMessageColor;
                 ImportMapContinue.IsEnabled = ImportMapFileNameTextBox.IsEnabled = ImportMapCancel.IsEnabled = ImportFiles.IsEnabled = false;
+                var fileName = ImportMapFileNameTextBox.Text;
                 Task.Run(() =>
                 {
                     // Support multiple map import files
-                    MapsVM.ImportMap(ImportMapFileNameTextBox.Text, out _, out message);
+                    MapsVM.ImportMap(fileName, out _, out message);
                     // Success is judged only by an empty message. The return value of ImportMap
                     // is not used.
                     if (string.IsNullOrEmpty(message))
                     {
-                        ImportMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_IMPORT_SUCCESS;
-                        ImportMapMessage.TextColor = ConfirmMessageColor;
+                        Device.BeginInvokeOnMainThread(async () =>
+                        {
+                            ImportMapMessage.Text = TowerOperator.Properties.Resources.MSG_MAPS_IMPORT_SUCCESS;
+                            ImportMapMessage.TextColor = ConfirmMessageColor;
 
-                        Task.Delay(1000).Wait();
+                            await Task.Delay(1000);
 
-                        DisableForMapsSpecialFunction(false);
-                        ImportMapPopup.IsVisible = false;
+                            DisableForMapsSpecialFunction(false);
+                            ImportMapPopup.IsVisible = false;
+                        });
                     }
                     else
                     {
-                        ImportMapMessage.TextColor = ErrorMessageColor;
-                        ImportMapMessage.Text = message;
-                        // On failure every import control is re-enabled so another file can be
-                        // chosen.
-                        ImportMapContinue.IsEnabled = ImportMapFileNameTextBox.IsEnabled = ImportMapCancel.IsEnabled = ImportFiles.IsEnabled = true;
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            ImportMapMessage.TextColor = ErrorMessageColor;
+                            ImportMapMessage.Text = message;
+                            // On failure every import control is re-enabled so another file can be
+                            // chosen.
+                            ImportMapContinue.IsEnabled = ImportMapFileNameTextBox.IsEnabled = ImportMapCancel.IsEnabled = ImportFiles.IsEnabled = true;
+                        });
                     }
                 });
             }

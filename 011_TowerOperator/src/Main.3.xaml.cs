@@ -310,7 +310,7 @@ namespace TowerOperator
                     }
                     else
                     {
-                        DeleteDeviceMessage.TextColor = InfoMessageColor;
+                        DeleteDeviceMessage.TextColor = ErrorMessageColor;
                         DeleteDeviceMessage.Text = message;
                     }
                     DeleteLogicalDeviceCancel.IsEnabled = true;

@@ -176,10 +176,14 @@ namespace WifiControllerServices
                 CompleteDelegate = (retData) =>
                 {
                     ProductSettingsJM settings = retData as ProductSettingsJM;
-                    // When the request returns null, neither complete nor fail is called.
+                    // A request that returns null, such as a non-success status, counts as failed.
                     if (settings != null)
                     {
                         complete?.Invoke(settings);
+                    }
+                    else
+                    {
+                        fail?.Invoke(retData);
                     }
                 },
                 FailDelegate = (retData) =>

@@ -32,8 +32,13 @@ namespace PermissionService.Droid
                             return true;
                         }
 
-                        //ask for permission
-                        ActivityCompat.RequestPermissions((Activity)Application.Context, new[] { readPermission }, 1);
+                        //ask for permission, from the app's activity (the application context is not one)
+                        ActivityCompat.RequestPermissions((Activity)Xamarin.Forms.Forms.Context, new[] { readPermission }, 1);
+                    }
+                    else
+                    {
+                        // Already granted, or granted at install below Android 6.
+                        return true;
                     }
                     break;
             }
