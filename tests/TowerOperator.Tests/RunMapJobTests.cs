@@ -143,6 +143,59 @@ namespace TowerOperator.Tests
         }
 
         [Fact]
+        public void ARouteTapDoesNotTurnTheTurntableBetweenTracksItsBridgeCannotJoin()
+        {
+            using (var controller = new StandInController("127.0.0.57"))
+            {
+                controller.Start();
+                // The turntable at (300,400) has its ninth track end at (270,348) and its fifth at
+                // (270,452); no bridge position joins the two, as they are not opposite.
+                var device = MapOf(57, ("Turntables", 0, "TT", new[] { 9 }, 300, 400));
+                Run(device, "select MapFeatures Track", "touch 168 348", "touch 200 348 202 348",
+                    "select MapFeatures Track", "touch 168 452", "touch 200 452 202 452");
+                Connected(device);
+
+                Run(device, "touch 190 348", "touch 190 452", "wait 500");
+                Assert.Equal(0, (int)controller.GetValue(9, "angleDegrees"));
+                Assert.Contains("\"TT\" (300,400) state Track1", device.Run("show"));
+                Run(device, "click Disconnect");
+            }
+        }
+
+        [Fact]
+        public void ATwoDriveDistrictStepsThroughItsModes()
+        {
+            using (var controller = new StandInController("127.0.0.56"))
+            {
+                controller.Start();
+                // The district's frame starts at (400,250): its arrow is drawn 8 to 38 right of
+                // it, CHB at 134 and EXT at 181, all 17 below.
+                var device = Connected(MapOf(56, ("Power", 1, "P2", new[] { 8 }, 500, 300)));
+
+                Assert.Contains("\"P2\" (500,300) state DownExt", Run(device, "touch 585 267", "wait 300", "show"));
+                Assert.Contains("\"P2\" (500,300) state UpExt", Run(device, "touch 433 267", "wait 300", "show"));
+                Assert.Contains("\"P2\" (500,300) state OffExt", Run(device, "touch 433 267", "wait 300", "show"));
+                // CHB from an Off state lands on Down, as from Off without EXT.
+                Assert.Contains("\"P2\" (500,300) state DownCh2", Run(device, "touch 538 267", "wait 300", "show"));
+                Assert.Equal(7, (int)controller.GetValue(8, "mode"));
+                Run(device, "click Disconnect");
+            }
+        }
+
+        [Fact]
+        public void ARouteSearchEndsOnALoopOfTracks()
+        {
+            var map = new Contract.Model.RegionMapVM
+            {
+                MappedCapabilities = new Contract.Model.MappedLogicalDeviceVM[0],
+                Connects = new[] { (1, 2), (2, 3), (3, 1) }.Select(c => new Contract.Model.FeatureConnectM { SourceFeatureId = c.Item1, DestFeatureId = c.Item2 }).ToArray()
+            };
+
+            // Feature 9 is not on the loop, so no route reaches it.
+            map.GroupTapped(new[] { 1, 9 }, false);
+        }
+
+        [Fact]
         public void AMapWithAnUnmappedDeviceConnectsOnlyWhenTheSettingAllowsIt()
         {
             using (var controller = new StandInController("127.0.0.55"))

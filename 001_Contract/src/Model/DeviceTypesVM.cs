@@ -12,7 +12,7 @@ namespace Contract.Model
         /// standard catalogue, because only an exact match with the stored version skips the
         /// rewrite.
         /// </summary>
-        int CurrentDBVersion = 5;
+        int CurrentDBVersion = 6;
 
         public DeviceTypesVM(IWifiControllerService wifiControllerService, ITowerRepository repository)
             : base(wifiControllerService, repository)
@@ -60,15 +60,15 @@ namespace Contract.Model
         /// </summary>
         public void UpdateView()
         {
-            var capabilityTypes = BaseVM.Repository.GetCapabilityTypes().ToArray();
+            CababilityTypes = BaseVM.Repository.GetCapabilityTypes().ToArray();
             var capabilityTypeTunings = BaseVM.Repository.GetCapabilityTypeTunings().ToArray();
-            var capabilityTypeAttributes = BaseVM.Repository.GetCababilityTypeAttributes().ToArray();
-            var logicalDeviceTypes = BaseVM.Repository.GetLogicalDeviceTypes().ToArray();
-            var logicalDeviceTypeControls = BaseVM.Repository.GetLogicalDeviceTypeControls().ToArray();
-            var logicalDeviceTypeControlAttributes = BaseVM.Repository.GetLogicalDeviceTypeControlAttributes().ToArray();
-            var logicalDeviceTypeControlCapabilities = BaseVM.Repository.GetLogicalDeviceTypeControlCapabilities().ToArray();
-            var logicalDeviceTypeAttributes = BaseVM.Repository.GetLogicalDeviceTypeAttributes().ToArray();
-            var logicalDeviceTypeStates = BaseVM.Repository.GetLogicalDeviceTypeStates().ToArray();
+            CababilityTypeAttributes = BaseVM.Repository.GetCababilityTypeAttributes().ToArray();
+            LogicalDeviceTypes = BaseVM.Repository.GetLogicalDeviceTypes().ToArray();
+            LogicalDeviceTypeControls = BaseVM.Repository.GetLogicalDeviceTypeControls().ToArray();
+            LogicalDeviceTypeControlAttributes = BaseVM.Repository.GetLogicalDeviceTypeControlAttributes().ToArray();
+            LogicalDeviceTypeControlCapabilities = BaseVM.Repository.GetLogicalDeviceTypeControlCapabilities().ToArray();
+            LogicalDeviceTypeAttributes = BaseVM.Repository.GetLogicalDeviceTypeAttributes().ToArray();
+            LogicalDeviceTypeStates = BaseVM.Repository.GetLogicalDeviceTypeStates().ToArray();
         }
         
 
@@ -84,11 +84,6 @@ namespace Contract.Model
             // rewrite.
             if (InstallationVersion != null && InstallationVersion == CurrentDBVersion)
                 return;
-
-            // The version is recorded before any catalogue rows are written. If a later create
-            // call throws, the next run still sees the current version and returns early, leaving
-            // the catalogue partly written.
-            BaseVM.Repository.UpdateInstallationVersion(CurrentDBVersion);
 
             // Capability tables are written first, then logical device types, then their controls,
             // attributes, states and transitions. Keep new tables in this order of dependency.
@@ -106,6 +101,10 @@ namespace Contract.Model
             BaseVM.Repository.CreateLogicalDeviceTypeStateAttributeValues(StandardLogicalDeviceTypeStateAttributeValues);
             BaseVM.Repository.CreateLogicalDeviceTypeAttachmentValues(StandardLogicalDeviceTypeAttachmentValues);
             BaseVM.Repository.CreateLogicalDeviceTypeStateConnectValues(StandardLogicalDeviceTypeStateConnectValues);
+
+            // The version is recorded only after every catalogue table is written, so a create
+            // call that throws leaves it unrecorded and the next run writes the catalogue again.
+            BaseVM.Repository.UpdateInstallationVersion(CurrentDBVersion);
         }
     }
 }

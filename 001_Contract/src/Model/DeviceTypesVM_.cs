@@ -521,7 +521,7 @@ namespace Contract.Model
 				},
 				new CapabilityTypeAttributeM () {
 					CapabilityTypeAttributeId = 4,
-					CapabilityTypeId = 21,
+					CapabilityTypeId = 22,
 					AttributeName = "dutyCycle",
 					AttributeType = CapabilityAttributeType.Integer
 				},
@@ -2015,7 +2015,7 @@ namespace Contract.Model
 				},
 				new LogicalDeviceTypeStateTransitionM () {
 					LogicalDeviceTypeBeginStateId = 4,
-					LogicalDeviceTypeEndStateId = 10,
+					LogicalDeviceTypeEndStateId = 11,
 					LogicalDeviceTypeId = 15,
 					TapFunction = "CHB"
 				},
@@ -2981,25 +2981,25 @@ namespace Contract.Model
 				},
 				new LogicalDeviceTypeStateConnectM () {
 					LogicalDeviceTypeId = 12,
-					LogicalDeviceTypeStateId = 5,
+					LogicalDeviceTypeStateId = 9,
 					LogicalDeviceTypeSourceConnectId = 5,
 					LogicalDeviceTypeDestConnectId = 11
 				},
 				new LogicalDeviceTypeStateConnectM () {
 					LogicalDeviceTypeId = 12,
-					LogicalDeviceTypeStateId = 6,
+					LogicalDeviceTypeStateId = 10,
 					LogicalDeviceTypeSourceConnectId = 4,
 					LogicalDeviceTypeDestConnectId = 10
 				},
 				new LogicalDeviceTypeStateConnectM () {
 					LogicalDeviceTypeId = 12,
-					LogicalDeviceTypeStateId = 7,
+					LogicalDeviceTypeStateId = 11,
 					LogicalDeviceTypeSourceConnectId = 3,
 					LogicalDeviceTypeDestConnectId = 9
 				},
 				new LogicalDeviceTypeStateConnectM () {
 					LogicalDeviceTypeId = 12,
-					LogicalDeviceTypeStateId = 8,
+					LogicalDeviceTypeStateId = 12,
 					LogicalDeviceTypeSourceConnectId = 2,
 					LogicalDeviceTypeDestConnectId = 8
 				}

@@ -85,6 +85,8 @@ namespace Contract.Model
                 _selectedControllerResponded = false;
 				if (_selectedController != null)
 				{
+					// A reply that arrives after another controller was selected is dropped.
+					var controller = _selectedController;
 					// Channel 0 carries the controller-wide settings.
 					WifiControllerService.GetProductSettings(SelectedController.IPAddress, "/settings?channel=0", 
 					    data =>
@@ -93,6 +95,8 @@ namespace Contract.Model
 							Device.BeginInvokeOnMainThread(
 								() =>
 								{
+									if (controller != _selectedController)
+										return;
 									_selectedControllerResponded = true;
 									SelectedController.Name = jProductSettings.settings.name;
 									SelectedController.SerialNumber = jProductSettings.settings.serialNumber.ToString();
@@ -117,6 +121,8 @@ namespace Contract.Model
 						data => {
 							Device.BeginInvokeOnMainThread(
 								() => {
+									if (controller != _selectedController)
+										return;
 									_selectedControllerResponded = false;
 									NotifyPropertyChanged("ControllerTuningsAvailable");
 									NotifyPropertyChanged("ControllerTuningsNotAvailable");
@@ -174,6 +180,8 @@ namespace Contract.Model
                 // SelectedController must be set whenever a capability is.
                 var channel = _selectedCapability?.ControllerChannel;
                 var settings = _selectedCapability?.SettingsCommand;
+                // A reply that arrives after another capability was selected is dropped.
+                var capability = _selectedCapability;
                 if (_selectedCapability != null)
                 {
                     WifiControllerService.GetCapabilityTunings(
@@ -184,6 +192,8 @@ namespace Contract.Model
                        Device.BeginInvokeOnMainThread(
                                () =>
                                {
+                                   if (capability != _selectedCapability)
+                                       return;
                                    var capabilityTunings = _selectedCapability.Tunings;
                                    // The response is expected to be an object whose first property
                                    // holds the tuning values, e.g. {"x":{"a":1,"b":2}} yields a
@@ -214,6 +224,8 @@ namespace Contract.Model
                         Device.BeginInvokeOnMainThread(
                                 () =>
                                 {
+                                    if (capability != _selectedCapability)
+                                        return;
                                     _selectedControllerResponded = false;
                                     NotifyPropertyChanged("CapabilityTuningsAvailable");
                                     NotifyPropertyChanged("CapabilityTuningsNotAvailable");
@@ -292,10 +304,11 @@ namespace Contract.Model
 				}
 				);
 
-                // Each controller's success or failure callback decrements count, and the one that
-                // reaches zero refreshes the display and calls complete. For example, with 3
-                // controllers where 2 answer and 1 fails, the third callback to return brings
-                // count from 1 to 0. With no controllers, the else branch still calls complete.
+                // Each controller's success or failure callback decrements count on the main
+                // thread, and the one that reaches zero refreshes the display and calls complete.
+                // For example, with 3 controllers where 2 answer and 1 fails, the third callback
+                // to return brings count from 1 to 0. With no controllers, the else branch still
+                // calls complete.
                 var count = controllersVMs.Length;
                 if (count > 0)
                 {
@@ -326,12 +339,15 @@ namespace Contract.Model
                                 });
                             },
                             data => {
-                                count--;
-                                if (count == 0) // all done
+                                Device.BeginInvokeOnMainThread(() =>
                                 {
-                                    UpdateDisplay(controllersVMs);
-                                    complete?.Invoke();
-                                }
+                                    count--;
+                                    if (count == 0) // all done
+                                    {
+                                        UpdateDisplay(controllersVMs);
+                                        complete?.Invoke();
+                                    }
+                                });
                             }
                         );
                     }

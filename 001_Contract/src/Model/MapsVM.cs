@@ -526,13 +526,15 @@ namespace Contract.Model
 
         #region Heartbeat Logic
         /// <summary>
-        /// Only one cancellation source is tracked, so calling this twice replaces the field, and
-        /// the first loop then watches the new token.
+        /// Only one cancellation source is tracked, so calling this twice cancels the first loop
+        /// before the second starts; each loop watches the token it was started with.
         /// </summary>
         public void StartHeartbeat(Action<bool> complete = null, Action fail = null)
         {
+            _hearbeatCancellationToken?.Cancel();
             _hearbeatCancellationToken = new CancellationTokenSource();
-            heartbeatTask = Task.Factory.StartNew(() => HeartbeatUpdate(complete, fail),
+            var cancellationToken = _hearbeatCancellationToken.Token;
+            heartbeatTask = Task.Factory.StartNew(() => HeartbeatUpdate(cancellationToken, complete, fail),
                                                     _hearbeatCancellationToken.Token,
                                                        TaskCreationOptions.LongRunning,
                                                           TaskScheduler.Default);
@@ -550,11 +552,11 @@ namespace Contract.Model
         }
 
 
-        private void HeartbeatUpdate(Action<bool> complete = null, Action fail = null)
+        private void HeartbeatUpdate(CancellationToken cancellationToken, Action<bool> complete = null, Action fail = null)
         {
-            // The loop reads the field on every pass, so it stops when the current source is
-            // cancelled.
-            while (!_hearbeatCancellationToken.Token.IsCancellationRequested)
+            // The loop checks its own token on every pass, so it stops when the source it was
+            // started with is cancelled, even after a newer loop has replaced the field.
+            while (!cancellationToken.IsCancellationRequested)
             {
                 // A new round begins only when every device of the last round has answered, failed
                 // or been skipped, so rounds never overlap.

@@ -120,11 +120,16 @@ namespace Contract.Model
         /// <summary>
         /// This is a depth-first search that returns the first path found, trying forward connects
         /// before backward ones, so the path is not necessarily the shortest. It returns null when
-        /// no path exists. previousFeatureId only stops it from stepping straight back to the
-        /// feature just left.
+        /// no path exists. previousFeatureId stops it from stepping straight back to the feature
+        /// just left, and onPath from entering a feature already on the path, so a loop of
+        /// features ends the search instead of repeating it.
         /// </summary>
-        IEnumerable<RouteConnect> FindRoute(int startFeatureId, int destFeatureId, int? attachmentId = null, int? previousFeatureId = null)
+        IEnumerable<RouteConnect> FindRoute(int startFeatureId, int destFeatureId, int? attachmentId = null, int? previousFeatureId = null, HashSet<int> onPath = null)
         {
+            onPath = onPath ?? new HashSet<int>();
+            if (!onPath.Add(startFeatureId))
+                return null;
+
             var startMDL = MappedCapabilities.FirstOrDefault(mld => mld.FeatureId == startFeatureId);
             // Exits are limited to attachments that share a state with the entry attachment, so
             // the path passes through a device in one of its states. Null, meaning no device at
@@ -158,7 +163,7 @@ namespace Contract.Model
                 }
                 else
                 {
-                    var rev = FindRoute(fc.DestFeatureId, destFeatureId, attachmentId: fc.DestLogicalDeviceTypeAttachmentId, previousFeatureId: startFeatureId);
+                    var rev = FindRoute(fc.DestFeatureId, destFeatureId, attachmentId: fc.DestLogicalDeviceTypeAttachmentId, previousFeatureId: startFeatureId, onPath: onPath);
                     if (rev != null)
                     {
                         var routeSub = new RouteConnect
@@ -197,7 +202,7 @@ namespace Contract.Model
                 }
                 else
                 {
-                    var rev = FindRoute(fc.SourceFeatureId, destFeatureId, attachmentId: fc.SourceLogicalDeviceTypeAttachmentId, previousFeatureId: startFeatureId);
+                    var rev = FindRoute(fc.SourceFeatureId, destFeatureId, attachmentId: fc.SourceLogicalDeviceTypeAttachmentId, previousFeatureId: startFeatureId, onPath: onPath);
                     if (rev != null)
                     {
                         var routeSub = new RouteConnect
@@ -213,6 +218,7 @@ namespace Contract.Model
                 }
             }
 
+            onPath.Remove(startFeatureId);
             return null;
         }
 

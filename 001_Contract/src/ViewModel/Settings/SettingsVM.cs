@@ -205,6 +205,9 @@ namespace Contract.ViewModel.Settings
         /// </summary>
         public void UpdateView()
         {
+            // The networks are reloaded, so the edits held for the old list are not written back
+            // into the new one, where another network may now have their index.
+            _selectedNet = null;
             // Collect the Controller
             ControllerNets = Repository.GetControllerNets().ToArray();
             NotifyPropertyChanged("ControllerNets");
@@ -436,8 +439,6 @@ namespace Contract.ViewModel.Settings
         public void DeleteSelectedNet()
         {
             Repository.DeleteControllerNet(SelectedNet.ControllerNetId);
-            // The deleted net's values must not be written back over the net that takes its index.
-            SelectedNet = null;
             Device.BeginInvokeOnMainThread(() => {
                 UpdateView();
             });
