@@ -5,7 +5,7 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Contract;
 using Contract.Enum;
-using Contract.Miscelaneous;
+using Contract.Miscellaneous;
 using Contract.Model;
 using System;
 using System.Collections;
@@ -1035,7 +1035,7 @@ namespace ControlLib.Droid.Controls
             var any_active_feature_selected = SchematicFeatures.Any(sf => (sf is ActiveFeature) && sf.IsSelected);
             var selectionCount = SchematicFeatures.Count(sf => sf.IsSelected);
             var selectionChangedEventArgs = new SelectionChangedEventArgs(this,
-                new Contract.Miscelaneous.SelectionDetail
+                new Contract.Miscellaneous.SelectionDetail
                 {
                     SelectionType = SelectionType.None,
                     Multiple = false,

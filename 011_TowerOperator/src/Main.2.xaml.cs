@@ -6,7 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ControlLib.Controls;
 using Contract.Enum;
-using Contract.Miscelaneous;
+using Contract.Miscellaneous;
 using Contract.Model;
 using Contract.ViewModel;
 using Contract.ViewModel.Maps;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Contract.Miscelaneous;
+using Contract.Miscellaneous;
 using Contract.Model;
 using Contract.Interface;
 using Xamarin.Forms;

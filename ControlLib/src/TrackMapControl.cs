@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Contract.Miscelaneous;
+using Contract.Miscellaneous;
 using Contract.Model;
 using Xamarin.Forms;
 

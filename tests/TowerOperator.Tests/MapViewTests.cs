@@ -2,7 +2,7 @@ using System.Linq;
 using Android.OS;
 using Android.Views;
 using Contract.Enum;
-using Contract.Miscelaneous;
+using Contract.Miscellaneous;
 using Contract.Model;
 using ControlLib.Droid.Controls;
 using ControlLib.Droid.Utilities;

@@ -1,4 +1,4 @@
-namespace Contract.Miscelaneous
+namespace Contract.Miscellaneous
 {
 	using Enum;
 	using Model;
