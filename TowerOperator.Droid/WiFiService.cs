@@ -31,7 +31,7 @@ namespace TowerOperator.Droid
             return Manager.ScanResults.Select(sr => sr.SSID).Where(ssid => !String.IsNullOrEmpty(ssid)).Distinct().ToArray();
         }
 
-        public string GetConnectedNetworkSSiD(string adapterId)
+        public string GetConnectedNetworkSSID(string adapterId)
         {
             return Manager.ConnectionInfo?.SSID?.Trim('"');
         }

@@ -231,9 +231,9 @@ namespace Repository
             _repository.UpdateLogicalDevice(selectedLogicalDevice);
         }
 
-        public IEnumerable<CapabilityTypeAttributeM> GetCababilityTypeAttributes()
+        public IEnumerable<CapabilityTypeAttributeM> GetCapabilityTypeAttributes()
         {
-            return _repository.GetCababilityTypeAttributes();
+            return _repository.GetCapabilityTypeAttributes();
         }
         #endregion
 
@@ -317,7 +317,7 @@ namespace Repository
         {
             return _repository.GetLogicalDeviceTypeAttributes(logicalDeviceTypeId);
         }
-        public void CreateLocicalDeviceAttribute(LogicalDeviceAttributeM logicalDeviceAttribute)
+        public void CreateLogicalDeviceAttribute(LogicalDeviceAttributeM logicalDeviceAttribute)
         {
             _repository.CreateLogicalDeviceAttribute(logicalDeviceAttribute);
         }
@@ -654,9 +654,9 @@ namespace Repository
             return _repository.GetMaxFeatureId();
         }
 
-        public void CreateLogicalDeviceTypeAttachmentValues(LogicalDeviceTypeAttachmentM[] standardLogicalDeviceTypeStateAttributeValues)
+        public void CreateLogicalDeviceTypeAttachmentValues(LogicalDeviceTypeAttachmentM[] standardLogicalDeviceTypeAttachmentValues)
         {
-            _repository.CreateLogicalDeviceTypeAttachmentValues(standardLogicalDeviceTypeStateAttributeValues);
+            _repository.CreateLogicalDeviceTypeAttachmentValues(standardLogicalDeviceTypeAttachmentValues);
         }
 
         public void CreateLogicalDeviceTypeStateConnectValues(LogicalDeviceTypeStateConnectM[] standardLogicalDeviceTypeStateConnectValues)

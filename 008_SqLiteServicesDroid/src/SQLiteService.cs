@@ -563,7 +563,7 @@ where ldtca.LogicalDeviceTypeControlId = ?", logicalDeviceTypeControlId);
             }
         }
 
-        public IEnumerable<CapabilityTypeAttributeM> GetCababilityTypeAttributes()
+        public IEnumerable<CapabilityTypeAttributeM> GetCapabilityTypeAttributes()
         {
             using (var cn = GetConnection())
             {
@@ -1016,12 +1016,12 @@ inner join FeatureM f on f.FeatureId = mld.FeatureId where f.RegionMapId = ?", r
         /// <summary>
         /// Full replace of the attachment table on each call.
         /// </summary>
-        public void CreateLogicalDeviceTypeAttachmentValues(LogicalDeviceTypeAttachmentM[] standardLogicalDeviceTypeStateAttributeValues)
+        public void CreateLogicalDeviceTypeAttachmentValues(LogicalDeviceTypeAttachmentM[] standardLogicalDeviceTypeAttachmentValues)
         {
             using(var cn = GetConnection())
             {
                 cn.Execute("delete from LogicalDeviceTypeAttachmentM");
-                foreach(var ldtsav in standardLogicalDeviceTypeStateAttributeValues)
+                foreach(var ldtsav in standardLogicalDeviceTypeAttachmentValues)
                 {
                     cn.Execute("insert into LogicalDeviceTypeAttachmentM (LogicalDeviceTypeAttachmentId, LogicalDeviceTypeId, DisplayName) values (?,?,?)",
                         ldtsav.LogicalDeviceTypeAttachmentId, ldtsav.LogicalDeviceTypeId, ldtsav.DisplayName);

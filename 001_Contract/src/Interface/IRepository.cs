@@ -67,7 +67,7 @@ namespace Contract.Interface
         IEnumerable<LogicalDeviceTypeStateAttributeValueM> GetLogicalDeviceTypeStateAttributeValues(int logicalDeviceTypeId, int logicalDeviceTypeStateId);
         IEnumerable<LogicalDeviceControlVM> GetMappedLogicalDeviceControls(int logicalDeviceId);
         IEnumerable<LogicalDeviceTypeControlAttributeMappingVM> GetCapabilityAttributeMappings(int logicalDeviceTypeControlId);
-        IEnumerable<CapabilityTypeAttributeM> GetCababilityTypeAttributes();
+        IEnumerable<CapabilityTypeAttributeM> GetCapabilityTypeAttributes();
         IEnumerable<LogicalDeviceTypeM> GetLogicalDeviceTypes();
         IEnumerable<LogicalDeviceTypeControlM> GetLogicalDeviceTypeControls();
         IEnumerable<LogicalDeviceTypeControlAttributeM> GetLogicalDeviceTypeControlAttributes();
@@ -115,7 +115,7 @@ namespace Contract.Interface
         /// <summary>
         /// Takes an array rather than IEnumerable, so callers must materialise the values first.
         /// </summary>
-        void CreateLogicalDeviceTypeAttachmentValues(LogicalDeviceTypeAttachmentM[] standardLogicalDeviceTypeStateAttributeValues);
+        void CreateLogicalDeviceTypeAttachmentValues(LogicalDeviceTypeAttachmentM[] standardLogicalDeviceTypeAttachmentValues);
 
         void CreateLogicalDeviceTypeStateConnectValues(LogicalDeviceTypeStateConnectM[] standardLogicalDeviceTypeStateConnectValues);
 

@@ -21,9 +21,9 @@ namespace Contract.Interface
         int GetMaxCapabilityId();
         IEnumerable<CapabilityTypeM> GetCapabilityTypes();
         IEnumerable<ControllerM> GetControllers(int controllerNetId);
-        void CreateControllers(IEnumerable<ControllerM> existingControllers);
-        void CreateCapabilities(IEnumerable<CapabilitySM> existingControllers);
-        void CreateCapabilities(IEnumerable<CapabilityM> existingControllers);
+        void CreateControllers(IEnumerable<ControllerM> controllers);
+        void CreateCapabilities(IEnumerable<CapabilitySM> capabilities);
+        void CreateCapabilities(IEnumerable<CapabilityM> capabilities);
         IEnumerable<CapabilityVM> GetCapabilities(int controllerId);
         /// <summary>
         /// Unlike the IRepository version, this also takes a controller net id and a flag for
@@ -31,7 +31,7 @@ namespace Contract.Interface
         /// </summary>
         LogicalDeviceConfigureVM GetLogicalDeviceConfig(int selectedLogicalDeviceId, int controllerNetId, bool showAllCapabilities);
         void UpdateSelectedLogicalDevice(LogicalDeviceConfigureVM selectedLogicalDevice);
-        IEnumerable<CapabilityTypeAttributeM> GetCababilityTypeAttributes();
+        IEnumerable<CapabilityTypeAttributeM> GetCapabilityTypeAttributes();
         IEnumerable<LogicalDeviceTypeM> GetLogicalDeviceTypes();
         IEnumerable<LogicalDeviceTypeControlM> GetLogicalDeviceTypeControls();
         IEnumerable<LogicalDeviceTypeControlAttributeM> GetLogicalDeviceTypeControlAttributes();
@@ -55,7 +55,7 @@ namespace Contract.Interface
         void InsertNewLocoControllerNets(IEnumerable<ControllerNetM> controllerNets);
         void CreateLogicalDevice(LogicalDeviceM logicalDeviceM);
         IEnumerable<LogicalDeviceTypeAttributeM> GetLogicalDeviceTypeAttributes(int logicalDeviceTypeId);
-        void CreateLocicalDeviceAttribute(LogicalDeviceAttributeM logicalDeviceAttribute);
+        void CreateLogicalDeviceAttribute(LogicalDeviceAttributeM logicalDeviceAttribute);
         /// <summary>
         /// Takes the caller's lastFeatureId and returns an int alongside the map update.
         /// </summary>
@@ -74,7 +74,7 @@ namespace Contract.Interface
         /// </summary>
         void UpdateLogicalDevices(IEnumerable<LogicalDeviceSM> logicalDevices, Dictionary<int,int> controllerDictionary);
         void DeleteRegionMap(int regionMapId);
-        void CreateLogicalDeviceTypeAttachmentValues(LogicalDeviceTypeAttachmentM[] standardLogicalDeviceTypeStateAttributeValues);
+        void CreateLogicalDeviceTypeAttachmentValues(LogicalDeviceTypeAttachmentM[] standardLogicalDeviceTypeAttachmentValues);
 
         void CreateLogicalDeviceTypeStateConnectValues(LogicalDeviceTypeStateConnectM[] standardLogicalDeviceTypeStateConnectValues);
 

@@ -11,7 +11,7 @@ namespace Contract.Interface
 
         IEnumerable<string> GetNetworkSSIds(string adapterId);
 
-        string GetConnectedNetworkSSiD(string adapterId);
+        string GetConnectedNetworkSSID(string adapterId);
 
         /// <summary>
         /// requireOpen defaults to false, and the bool reports the connect outcome.

@@ -63,16 +63,15 @@ namespace Contract.Model
         /// Attaches the handler only if an equal delegate (same target and method) is not already
         /// subscribed, so repeated calls cause no duplicate notifications.
         /// </summary>
-        public void AddPropChangedHandlerOnce(PropertyChangedEventHandler mappedLogicalDevicePropertyChanged)
+        public void AddPropChangedHandlerOnce(PropertyChangedEventHandler handler)
         {
             if (PropertyChanged != null)
             {
-                var x = PropertyChanged.GetInvocationList();
-                if(!x.Contains(mappedLogicalDevicePropertyChanged))
-                    PropertyChanged += mappedLogicalDevicePropertyChanged;
+                if(!PropertyChanged.GetInvocationList().Contains(handler))
+                    PropertyChanged += handler;
             }
             else
-                PropertyChanged += mappedLogicalDevicePropertyChanged;
+                PropertyChanged += handler;
         }
     }
 }

@@ -28,8 +28,8 @@ namespace Contract.Model
 
         }
 
-        public IEnumerable<CapabilityTypeM> CababilityTypes { get; private set; }
-        public IEnumerable<CapabilityTypeAttributeM> CababilityTypeAttributes { get; private set; }
+        public IEnumerable<CapabilityTypeM> CapabilityTypes { get; private set; }
+        public IEnumerable<CapabilityTypeAttributeM> CapabilityTypeAttributes { get; private set; }
         public IEnumerable<LogicalDeviceTypeM> LogicalDeviceTypes { get; set; }
         public IEnumerable<LogicalDeviceTypeControlM> LogicalDeviceTypeControls { get; set; }
         public IEnumerable<LogicalDeviceTypeControlAttributeM> LogicalDeviceTypeControlAttributes { get; set; }
@@ -60,9 +60,9 @@ namespace Contract.Model
         /// </summary>
         public void UpdateView()
         {
-            CababilityTypes = BaseVM.Repository.GetCapabilityTypes().ToArray();
+            CapabilityTypes = BaseVM.Repository.GetCapabilityTypes().ToArray();
             var capabilityTypeTunings = BaseVM.Repository.GetCapabilityTypeTunings().ToArray();
-            CababilityTypeAttributes = BaseVM.Repository.GetCababilityTypeAttributes().ToArray();
+            CapabilityTypeAttributes = BaseVM.Repository.GetCapabilityTypeAttributes().ToArray();
             LogicalDeviceTypes = BaseVM.Repository.GetLogicalDeviceTypes().ToArray();
             LogicalDeviceTypeControls = BaseVM.Repository.GetLogicalDeviceTypeControls().ToArray();
             LogicalDeviceTypeControlAttributes = BaseVM.Repository.GetLogicalDeviceTypeControlAttributes().ToArray();
@@ -78,11 +78,11 @@ namespace Contract.Model
         /// </summary>
         public void UpdateData()
         {
-            int? InstallationVersion = BaseVM.Repository.GetInstallationVersion();
+            int? installationVersion = BaseVM.Repository.GetInstallationVersion();
             // A null version means nothing has been recorded yet and falls through to the write.
             // Because the test is equality, a stored version that is higher also triggers the
             // rewrite.
-            if (InstallationVersion != null && InstallationVersion == CurrentDBVersion)
+            if (installationVersion != null && installationVersion == CurrentDBVersion)
                 return;
 
             // Capability tables are written first, then logical device types, then their controls,

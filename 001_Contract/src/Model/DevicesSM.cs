@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Contract.Model;
 
 namespace Contract.Model
 {

@@ -1,6 +1,5 @@
 using Contract.Interface;
 using Contract.Json;
-using Contract.Model;
 using Contract.Enum;
 using Contract.ViewModel;
 using Contract.ViewModel.Maps;
@@ -188,7 +187,6 @@ namespace Contract.Model
                    SelectedController.IPAddress, 
                    "/" + settings + "?channel=" + channel,
                    data => {
-                       var capabj = data;
                        Device.BeginInvokeOnMainThread(
                                () =>
                                {
@@ -199,11 +197,11 @@ namespace Contract.Model
                                    // holds the tuning values, e.g. {"x":{"a":1,"b":2}} yields a
                                    // and b. Each one is matched to a tuning by Command, and names
                                    // with no matching tuning are ignored.
-                                   foreach (var settingR in (capabj as JObject).Children().First().First())
+                                   foreach (var settingToken in (data as JObject).Children().First().First())
                                    {
-                                       var settingN = settingR as JProperty;
-                                       var settingName = settingN.Name;
-                                       var settingVal = settingN.Value;
+                                       var settingProperty = settingToken as JProperty;
+                                       var settingName = settingProperty.Name;
+                                       var settingVal = settingProperty.Value;
                                        var capabilityTuningVM = capabilityTunings.FirstOrDefault( tu => tu.Command == settingName);
                                        if (capabilityTuningVM != null)
                                            capabilityTuningVM.CurrentValue = settingVal.ToString();
@@ -650,7 +648,7 @@ namespace Contract.Model
 			message = string.Empty;
 
 			// IsNullOrWhiteSpace also covers null and empty, so a name of only spaces is rejected.
-			if (string.IsNullOrEmpty(name) || string.IsNullOrWhiteSpace(name))
+			if (string.IsNullOrWhiteSpace(name))
 			{
 				message = Resources.GetString("MSG_DEVICES_CREATE_NAMEEMPTY");
 				return false;
@@ -678,7 +676,7 @@ namespace Contract.Model
 					var logicalDeviceTypeAttributes = Repository.GetLogicalDeviceTypeAttributes(logicalDeviceTypeId);
 					foreach(var lda in logicalDeviceTypeAttributes)
 					{
-						var logicalDeviceATtribute = new LogicalDeviceAttributeM()
+						var logicalDeviceAttribute = new LogicalDeviceAttributeM()
 						{
 							LogicalDeviceId = logicalDevice.LogicalDeviceId,
 							LogicalDeviceTypeAttributeId = lda.LogicalDeviceTypeAttributeId
@@ -688,20 +686,20 @@ namespace Contract.Model
 						switch(lda.AttributeType)
 						{
 							case LogicalDeviceAttributeType.String:
-								logicalDeviceATtribute.RawValue = string.Empty;
+								logicalDeviceAttribute.RawValue = string.Empty;
 								break;
 							case LogicalDeviceAttributeType.Double:
-								logicalDeviceATtribute.RawValue = "0.0";
+								logicalDeviceAttribute.RawValue = "0.0";
 								break;
 							case LogicalDeviceAttributeType.Integer:
-								logicalDeviceATtribute.RawValue = "0";
+								logicalDeviceAttribute.RawValue = "0";
 								break;
 							case LogicalDeviceAttributeType.Bool:
-								logicalDeviceATtribute.RawValue = "false";
+								logicalDeviceAttribute.RawValue = "false";
 								break;
 						}
 
-						Repository.CreateLocicalDeviceAttribute(logicalDeviceATtribute);
+						Repository.CreateLogicalDeviceAttribute(logicalDeviceAttribute);
 					}
 
 					// Reload first so the new device is in the lists before it is selected.
@@ -744,11 +742,11 @@ namespace Contract.Model
 			{
 				try
 				{
-					var logicalDevicesVM = new DevicesSM()
+					var logicalDevices = new DevicesSM()
 					{
 						LogicalDevices = Repository.GetLogicalDeviceSMs()
 					};
-					var payload = JsonConvert.SerializeObject(logicalDevicesVM, Formatting.Indented);
+					var payload = JsonConvert.SerializeObject(logicalDevices, Formatting.Indented);
 					// Only the base name is passed in and the extension is added here.
 					// GetDeviceImportFiles lists files by the same ".told" extension.
 					fileService.Save(fileName + ".told", payload);
@@ -863,7 +861,7 @@ namespace Contract.Model
                 }
 
             if (!string.IsNullOrEmpty(SelectedController.NewSerialNumber))
-                if (ControllerSerialNumberalid(SelectedController.NewSerialNumber, out message))
+                if (ControllerSerialNumberValid(SelectedController.NewSerialNumber, out message))
                 {
                     SaveNewSerialNumber();
                     SelectedController.SerialNumber = SelectedController.NewSerialNumber;
@@ -879,8 +877,6 @@ namespace Contract.Model
 
         public void RestoreFactorySettings()
         {
-            var newName = SelectedController.NewName; // as initialized after retrieval of data
-
             var restore = new { command = new { channel = 0, settings = 0 } };
 
             WifiControllerService.SendData(restore, 
@@ -906,13 +902,12 @@ namespace Contract.Model
             return false;
         }
 
-        private bool ControllerSerialNumberalid(string newSerNo, out string message)
+        private bool ControllerSerialNumberValid(string newSerNo, out string message)
         {
             message = string.Empty;
-            var test = newSerNo;
             // The digit check runs before the length check: "1234567a" reports non-digits, while
             // "1234567" reports the wrong length. Eight digits, at most 99999999, fit in an Int32.
-            foreach (var ch in test)
+            foreach (var ch in newSerNo)
                 if (!Char.IsDigit(ch))
                 {
                     message = "String contains non-digits.";
@@ -1132,7 +1127,7 @@ namespace Contract.Model
 		{
 			message = string.Empty;
 
-			if (string.IsNullOrEmpty(newName) || string.IsNullOrWhiteSpace(newName))
+			if (string.IsNullOrWhiteSpace(newName))
 			{
 				message = Resources.GetString("MSG_DEVICES_RENAME_NAMEEMPTY");
 				return false;
@@ -1286,7 +1281,7 @@ namespace Contract.Model
 					  var payload = fileService.Read(fileName + ".toc");
 					  var controllers = JsonConvert.DeserializeObject<ControllersSM>(payload);
 
-					  var gatewayDictionary = Repository.UpdateControllers(controllers.Controllers);
+					  Repository.UpdateControllers(controllers.Controllers);
 
 					  UpdateView();
 

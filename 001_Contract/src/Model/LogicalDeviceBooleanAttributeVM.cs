@@ -11,7 +11,7 @@ namespace Contract.Model
             {
                 // Case-sensitive: only the exact text "true" is true; null, empty, "True" or any
                 // other text is false.
-                return RawValue == "true" ? true : false;
+                return RawValue == "true";
             }
 
             set

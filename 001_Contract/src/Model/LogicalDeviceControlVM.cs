@@ -36,7 +36,7 @@ namespace Contract.Model
                 return
                     (this.ControllerId == null || this.Channel == null)
                         ? string.Empty
-                        : this.ControllerDisplayName + ' ' + ("Channel " + Channel);
+                        : this.ControllerDisplayName + " Channel " + Channel;
             }
         }
 

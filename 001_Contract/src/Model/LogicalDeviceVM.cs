@@ -153,7 +153,7 @@ namespace Contract.Model
 
             // Transmitting starts the inhibit period so the next reads cannot undo the state just
             // sent.
-            if (IsImplemented & isConnected)
+            if (IsImplemented && isConnected)
             {
                 _heartbeatInhibitTime = HeartbeatInhibitPeriod;
                 this.TransmitAttributesToControllers();

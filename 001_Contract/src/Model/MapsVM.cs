@@ -22,7 +22,7 @@ namespace Contract.Model
     {
         #region Fields
         private RegionMapVM _selectedMap;
-        private CancellationTokenSource _hearbeatCancellationToken;
+        private CancellationTokenSource _heartbeatCancellationTokenSource;
         private Task heartbeatTask;
         private bool _powerOn;
         private int _remainingHeartbeatDeviceCount = 0;
@@ -369,10 +369,10 @@ namespace Contract.Model
 				{
                     // SelectedMap must be set, because a null value throws here and the catch
                     // turns the exception into the returned message.
-                    var json = Repository.GetRegionMapSM(SelectedMap.RegionMapId);
+                    var map = Repository.GetRegionMapSM(SelectedMap.RegionMapId);
 
                     // serialize the composite structure into json
-					var mapSerialized = JsonConvert.SerializeObject(json, Formatting.Indented);
+					var mapSerialized = JsonConvert.SerializeObject(map, Formatting.Indented);
 
                     // write the serialized json map structure to a file (*.tom)
 					fileService.Save(fileName + ".tom", mapSerialized);
@@ -531,11 +531,11 @@ namespace Contract.Model
         /// </summary>
         public void StartHeartbeat(Action<bool> complete = null, Action fail = null)
         {
-            _hearbeatCancellationToken?.Cancel();
-            _hearbeatCancellationToken = new CancellationTokenSource();
-            var cancellationToken = _hearbeatCancellationToken.Token;
+            _heartbeatCancellationTokenSource?.Cancel();
+            _heartbeatCancellationTokenSource = new CancellationTokenSource();
+            var cancellationToken = _heartbeatCancellationTokenSource.Token;
             heartbeatTask = Task.Factory.StartNew(() => HeartbeatUpdate(cancellationToken, complete, fail),
-                                                    _hearbeatCancellationToken.Token,
+                                                    _heartbeatCancellationTokenSource.Token,
                                                        TaskCreationOptions.LongRunning,
                                                           TaskScheduler.Default);
             // The counter is reset after StartNew, so a loop that has already started may briefly
@@ -546,8 +546,8 @@ namespace Contract.Model
 
         public void StopHeartbeat()
         {
-            if (_hearbeatCancellationToken != null)
-                _hearbeatCancellationToken.Cancel();
+            if (_heartbeatCancellationTokenSource != null)
+                _heartbeatCancellationTokenSource.Cancel();
             _remainingHeartbeatDeviceCount = 0;
         }
 
@@ -585,7 +585,7 @@ namespace Contract.Model
 
                                  if (_remainingHeartbeatDeviceCount == 0)
                                  {
-                                    if ((complete != null))
+                                    if (complete != null)
                                     {
                                         // let whoever knows we are complete with the updates
                                         complete(attributeChange);
@@ -663,7 +663,7 @@ namespace Contract.Model
 				else
 				{
 					// Turn on All Lights
-					var lightDevices = SelectedMap.MappedCapabilities.Where(mld => mld.LogicalDeviceCategoryId == (int)SDeviceCategory.Signaling).ToList();
+					var lightDevices = SelectedMap.MappedCapabilities.Where(mld => mld.LogicalDeviceCategoryId == (int)LogicalDeviceCategoryIds.Power).ToList();
 
 					foreach (var mld in lightDevices)
 					{
@@ -680,7 +680,7 @@ namespace Contract.Model
 
 		void PowerOff(bool isConnected)
 		{
-			var lightDevices = SelectedMap.MappedCapabilities.Where(mld => mld.LogicalDeviceCategoryId == (int)SDeviceCategory.Signaling).ToList();
+			var lightDevices = SelectedMap.MappedCapabilities.Where(mld => mld.LogicalDeviceCategoryId == (int)LogicalDeviceCategoryIds.Power).ToList();
 
 			foreach (var mld in lightDevices)
 			{
@@ -709,7 +709,7 @@ namespace Contract.Model
 			if (SelectedMap != null)
 			{
 				var lightDevices = SelectedMap.MappedCapabilities
-                                              .Where(mld => mld.LogicalDeviceCategoryId == (int)SDeviceCategory.Signaling).ToList();
+                                              .Where(mld => mld.LogicalDeviceCategoryId == (int)LogicalDeviceCategoryIds.Power).ToList();
 
 				foreach (var mld in lightDevices)
 				{

@@ -163,8 +163,8 @@ namespace Contract.Model
                 }
                 else
                 {
-                    var rev = FindRoute(fc.DestFeatureId, destFeatureId, attachmentId: fc.DestLogicalDeviceTypeAttachmentId, previousFeatureId: startFeatureId, onPath: onPath);
-                    if (rev != null)
+                    var restOfRoute = FindRoute(fc.DestFeatureId, destFeatureId, attachmentId: fc.DestLogicalDeviceTypeAttachmentId, previousFeatureId: startFeatureId, onPath: onPath);
+                    if (restOfRoute != null)
                     {
                         var routeSub = new RouteConnect
                         {
@@ -174,7 +174,7 @@ namespace Contract.Model
                             DestAttachmentId = fc.DestLogicalDeviceTypeAttachmentId,
                         };
 
-                        return new[] { routeSub }.Concat(rev);
+                        return new[] { routeSub }.Concat(restOfRoute);
                     }
                 }
             }
@@ -202,8 +202,8 @@ namespace Contract.Model
                 }
                 else
                 {
-                    var rev = FindRoute(fc.SourceFeatureId, destFeatureId, attachmentId: fc.SourceLogicalDeviceTypeAttachmentId, previousFeatureId: startFeatureId, onPath: onPath);
-                    if (rev != null)
+                    var restOfRoute = FindRoute(fc.SourceFeatureId, destFeatureId, attachmentId: fc.SourceLogicalDeviceTypeAttachmentId, previousFeatureId: startFeatureId, onPath: onPath);
+                    if (restOfRoute != null)
                     {
                         var routeSub = new RouteConnect
                         {
@@ -213,7 +213,7 @@ namespace Contract.Model
                             DestAttachmentId = fc.SourceLogicalDeviceTypeAttachmentId
                         };
 
-                        return new[] { routeSub }.Concat(rev);
+                        return new[] { routeSub }.Concat(restOfRoute);
                     }
                 }
             }

@@ -52,7 +52,6 @@ namespace Contract.ViewModel.Settings
             SSID = controllerNetM.SSID;
             NetType = controllerNetM.NetType;
             DisplayName = controllerNetM.DisplayName;
-            SSID = controllerNetM.SSID;
             Subnet1 = controllerNetM.Subnet1;
             Subnet2 = controllerNetM.Subnet2;
             Subnet3 = controllerNetM.Subnet3;

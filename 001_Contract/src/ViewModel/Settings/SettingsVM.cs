@@ -300,7 +300,7 @@ namespace Contract.ViewModel.Settings
                 {
                     var adapter = wifiService.GetAdapterIds().FirstOrDefault();
                     // Only the first adapter is scanned; with none, DoWifiNetScan does nothing.
-                    DoWifiNetScan(wifiService, adapter, new Action(LateUpdateView));
+                    DoWifiNetScan(wifiService, adapter, LateUpdateView);
                 }
                 //no wifi to scan only use the wired adapters that are found        
             }
@@ -318,10 +318,9 @@ namespace Contract.ViewModel.Settings
             IEnumerable<string> wiredAdapters = wiredLanService.GetAdapters();
             ControllerNetM[] wiredNetResults = wiredAdapters.Select(cn =>
             {
-                var singleName = cn;
                 return new ControllerNetM()
                 {
-                    DisplayName = singleName,
+                    DisplayName = cn,
                     SSID = cn,
                     Subnet1 = 0,
                     Subnet2 = 168,
@@ -351,7 +350,7 @@ namespace Contract.ViewModel.Settings
                         Subnet1 = (isCNetwork) ? 4 : 0,
                         Subnet2 = 168,
                         Subnet3 = 192,
-                        StartIP = (isCNetwork) ? 1 : 1,
+                        StartIP = 1,
                         EndIP = (isCNetwork) ? 1 : 255,
                         NetType = (isCNetwork) ? NetworkType.ControllerAP : NetworkType.InfrastructureAP
                     };
@@ -455,12 +454,11 @@ namespace Contract.ViewModel.Settings
             this.ControllerNets = Repository.GetControllerNets().ToArray(); //update collection
             Device.BeginInvokeOnMainThread(() =>
             { 
-                ControllerNetM selected = ControllerNets.FirstOrDefault(n => n.NetType == NetworkType.InfrastructureAP);
-                if (selected == null)
+                ControllerNetM pick = ControllerNets.FirstOrDefault(n => n.NetType == NetworkType.InfrastructureAP);
+                if (pick == null)
                 {
-                    selected = ControllerNets.FirstOrDefault(n => n.NetType == NetworkType.WiredLAN) ?? ControllerNets.FirstOrDefault();
+                    pick = ControllerNets.FirstOrDefault(n => n.NetType == NetworkType.WiredLAN) ?? ControllerNets.FirstOrDefault();
                 }
-                ControllerNetM pick = selected;
                 int pickIndex = -1;
                 // Finds where the chosen network lies in the array so that each index setter can
                 // point at it.
