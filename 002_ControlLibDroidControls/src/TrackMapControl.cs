@@ -42,10 +42,10 @@ namespace ControlLib.Droid.Controls
         private GestureDetector _simpleGestureDetector;
         private ScaleGestureDetector _scaleGestureDetector;
         private Context _context;
-        public TrackMapControl.SchematicStack History;
-        public TrackMapControl.SchematicStack Future;
+        public SchematicStack History;
+        public SchematicStack Future;
         private IEnumerable<SchematicFeature> _features;
-        public TrackMapControl.SchematicFeatureCollection SchematicFeatures;
+        public SchematicFeatureCollection SchematicFeatures;
         private bool _shiftDown;
         private bool _controlDown;
         private bool _keyboardVisible;
@@ -204,9 +204,9 @@ namespace ControlLib.Droid.Controls
                 DeselectAll();
                 if (SelectedToolboxItem != null && SelectedToolboxItem.ToolboxItemType == ToolboxItemType.LogicalDevice)
                 {
-                    ///Deselect all selected
+                    // Deselect all selected
                     DeselectAll();
-                    ///Select already mapped LD or put new LD into edit mode.
+                    // Select already mapped LD or put new LD into edit mode.
                     var mapLogicalDevice = ActiveFeatures.FirstOrDefault(cb =>
                         cb.MappedLogicalDevice.LogicalDeviceId ==
                         SelectedToolboxItem.LogicalDevice.LogicalDeviceId);
@@ -218,10 +218,6 @@ namespace ControlLib.Droid.Controls
                     {
                         _newLogicalDevice = SelectedToolboxItem.LogicalDevice;
                     }
-                }
-                else if (SelectedToolboxItem != null)
-                {
-                    var sfType = SelectedToolboxItem.ToolboxItemType;
                 }
 
                 Invalidate();
@@ -254,8 +250,6 @@ namespace ControlLib.Droid.Controls
 
         public override void Draw(Canvas canvas)
         {
-            Paint StaticFeaturepaint = new Paint();
-            StaticFeaturepaint.TextAlign = Paint.Align.Center;
             canvas.Translate((float)_scrollX, (float)_scrollY);
             canvas.Scale((float)_scale, (float)_scale, (float)(_scaleFocusX - _scrollX), (float)(_scaleFocusY - _scrollY));
             // Intersect keeps any clip inherited from the parent and limits it to the fixed canvas
@@ -388,8 +382,7 @@ namespace ControlLib.Droid.Controls
 
         void MappedLogicalDevicePropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            var propertyName = e.PropertyName;
-            if (propertyName == "Attributes")
+            if (e.PropertyName == "Attributes")
             {
                 Invalidate();
             }
@@ -698,9 +691,9 @@ namespace ControlLib.Droid.Controls
             {
                 if (feature is ActiveFeature)
                 {
-                    var position = (feature as ActiveFeature).MappedLogicalDevice;
-                    feature.DownPointFromPosition = new Point((int)(_downPoint.X - position.PositionX),
-                        (int)(_downPoint.Y - position.PositionY));
+                    var mappedLogicalDevice = (feature as ActiveFeature).MappedLogicalDevice;
+                    feature.DownPointFromPosition = new Point((int)(_downPoint.X - mappedLogicalDevice.PositionX),
+                        (int)(_downPoint.Y - mappedLogicalDevice.PositionY));
                 }
                 else
                 {
@@ -914,9 +907,9 @@ namespace ControlLib.Droid.Controls
         /// </summary>
         private void ProcessStaticFeatureMove(Point locationPosition, SchematicFeature feature)
         {
-            var staticFeature = ((StaticFeature)feature).StaticFeatureM;
-            double width = staticFeature.EndX - staticFeature.StartX;
-            double height = staticFeature.EndY - staticFeature.StartY;
+            var staticFeatureM = ((StaticFeature)feature).StaticFeatureM;
+            double width = staticFeatureM.EndX - staticFeatureM.StartX;
+            double height = staticFeatureM.EndY - staticFeatureM.StartY;
             // Centre = touch - offset from start + half size. For example, touch 200, offset 10
             // and width 100 give centre 240, start 190 and end 290.
             double newLocationX = locationPosition.X - feature.DownPointFromPosition.X + width / 2;
@@ -930,7 +923,7 @@ namespace ControlLib.Droid.Controls
                     Y = newLocationY + ap.Location.Y,
                     AttachmentPointId = ap.LogicalDeviceTypeAttachmentId
                 });
-                var snapPoint = GetSnap(snapCandidatePoints, staticFeature.FeatureId);
+                var snapPoint = GetSnap(snapCandidatePoints, staticFeatureM.FeatureId);
                 if (snapPoint != null)
                 {
                     switch (snapPoint.PointType)
@@ -950,10 +943,10 @@ namespace ControlLib.Droid.Controls
                 }
             }
 
-            staticFeature.StartX = newLocationX - width / 2;
-            staticFeature.StartY = newLocationY - height / 2;
-            staticFeature.EndX = newLocationX + width / 2;
-            staticFeature.EndY = newLocationY + height / 2;
+            staticFeatureM.StartX = newLocationX - width / 2;
+            staticFeatureM.StartY = newLocationY - height / 2;
+            staticFeatureM.EndX = newLocationX + width / 2;
+            staticFeatureM.EndY = newLocationY + height / 2;
 
             Invalidate();
         }
@@ -963,7 +956,7 @@ namespace ControlLib.Droid.Controls
         /// </summary>
         private void ProcessActiveFeatureMove(Point locationPosition, SchematicFeature feature)
         {
-            var activeFeature = ((ActiveFeature)feature).MappedLogicalDevice;
+            var mappedLogicalDevice = ((ActiveFeature)feature).MappedLogicalDevice;
             int newLocationX = locationPosition.X - feature.DownPointFromPosition.X;
             int newLocationY = locationPosition.Y - feature.DownPointFromPosition.Y;
             if (SchematicFeatures.Count(sf => sf.IsSelected) <= 1)
@@ -975,7 +968,7 @@ namespace ControlLib.Droid.Controls
                     Y = newLocationY + ap.Location.Y,
                     AttachmentPointId = ap.LogicalDeviceTypeAttachmentId
                 });
-                var snapPoint = GetSnap(snapCandidatePoints, activeFeature.FeatureId);
+                var snapPoint = GetSnap(snapCandidatePoints, mappedLogicalDevice.FeatureId);
                 if (snapPoint != null)
                 {
                     switch (snapPoint.PointType)
@@ -993,8 +986,8 @@ namespace ControlLib.Droid.Controls
                     }
                 }
             }
-            activeFeature.PositionX = newLocationX;
-            activeFeature.PositionY = newLocationY;
+            mappedLogicalDevice.PositionX = newLocationX;
+            mappedLogicalDevice.PositionY = newLocationY;
 
             Invalidate();
         }
@@ -1035,7 +1028,7 @@ namespace ControlLib.Droid.Controls
             var any_active_feature_selected = SchematicFeatures.Any(sf => (sf is ActiveFeature) && sf.IsSelected);
             var selectionCount = SchematicFeatures.Count(sf => sf.IsSelected);
             var selectionChangedEventArgs = new SelectionChangedEventArgs(this,
-                new Contract.Miscellaneous.SelectionDetail
+                new SelectionDetail
                 {
                     SelectionType = SelectionType.None,
                     Multiple = false,
@@ -1493,18 +1486,18 @@ namespace ControlLib.Droid.Controls
                 // counter-clockwise on screen.
                 var rotateRadians = -rotateAngle * Math.PI / 180;
 
-                var staticFeatures = staticFeature.StaticFeatureM;
-                var width = Math.Sqrt(Math.Pow(staticFeatures.EndX - staticFeatures.StartX, 2.0) + Math.Pow(staticFeatures.EndY - staticFeatures.StartY, 2.0));
+                var staticFeatureM = staticFeature.StaticFeatureM;
+                var width = Math.Sqrt(Math.Pow(staticFeatureM.EndX - staticFeatureM.StartX, 2.0) + Math.Pow(staticFeatureM.EndY - staticFeatureM.StartY, 2.0));
                 // The current angle is snapped to a multiple of the step before adding the step.
                 // For example, with a 45° step, a line at 40° becomes 45° and then 90°.
-                var angle = rotateRadians * Math.Round(Math.Asin((staticFeatures.StartY - staticFeatures.EndY) / width) / rotateRadians);
-                if (staticFeatures.StartX > staticFeatures.EndX)
+                var angle = rotateRadians * Math.Round(Math.Asin((staticFeatureM.StartY - staticFeatureM.EndY) / width) / rotateRadians);
+                if (staticFeatureM.StartX > staticFeatureM.EndX)
                 {
                     angle = Math.PI - angle;
                 }
                 var newAngle = angle + rotateRadians;
-                staticFeatures.EndX = staticFeatures.StartX + width * Math.Cos(newAngle);
-                staticFeatures.EndY = staticFeatures.StartY - width * Math.Sin(newAngle);
+                staticFeatureM.EndX = staticFeatureM.StartX + width * Math.Cos(newAngle);
+                staticFeatureM.EndY = staticFeatureM.StartY - width * Math.Sin(newAngle);
                 RecordChangeComplete();
             }
         }
@@ -1898,11 +1891,11 @@ namespace ControlLib.Droid.Controls
             /// Control may still be null before the first Draw. Draw copies IsSelected onto the
             /// control later.
             /// </summary>
-            protected virtual void OnSelectedChanged(bool _isSelected)
+            protected virtual void OnSelectedChanged(bool isSelected)
             {
                 if (Control != null)
                 {
-                    Control.Selected = _isSelected;
+                    Control.Selected = isSelected;
                 }
             }
 
