@@ -29,25 +29,25 @@ namespace DiscretesCapability.Droid.Controls
                 // The oval's box is centred on the device position plus the lens offset. For
                 // example, posX 100, HorizOffset 10 and HorizDiameter 20 give Left 100 and Right
                 // 120.
-                var evalRect = new RectF
+                var ovalRect = new RectF
                 {
                     Left = (float)(posX + lens.HorizOffset - lens.HorizDiameter / 2),
                     Top = (float)(posY + lens.VertOffset - lens.VertDiameter / 2),
                     Right = (float)(posX + lens.HorizOffset + lens.HorizDiameter / 2),
                     Bottom = (float)(posY + lens.VertOffset + lens.VertDiameter / 2),
                 };
-                canvas.DrawOval(evalRect, lensPaint);
+                canvas.DrawOval(ovalRect, lensPaint);
 
                 // The rim is drawn after the lens, so it lies on top of it; swapping the order
                 // changes what shows.
-                evalRect = new RectF
+                ovalRect = new RectF
                 {
                     Left = (float)(posX + lens.HorizOffset - lens.RimHorizDiameter / 2),
                     Top = (float)(posY + lens.VertOffset - lens.RimVertDiameter / 2),
                     Right = (float)(posX + lens.HorizOffset + lens.RimHorizDiameter / 2),
                     Bottom = (float)(posY + lens.VertOffset + lens.RimVertDiameter / 2),
                 };
-                canvas.DrawOval(evalRect, lens.RimColor);
+                canvas.DrawOval(ovalRect, lens.RimColor);
             }
         }
 

@@ -75,8 +75,8 @@ namespace DiscretesCapability.Droid.Controls
                         new Post
                         {
                             Color = defaultPostPaint,
-                            Height = 40,
-                            Width = 8,
+                            Height = DiscretesCapability.LightSig2Way.PostHght,
+                            Width = DiscretesCapability.LightSig2Way.PostWdth,
                             HorizOffset = (GetWidth() - 10) * 0.5,
                             VertOffset = GetHeight() * 0.5 - 20
                         }
@@ -100,7 +100,7 @@ namespace DiscretesCapability.Droid.Controls
                         new Box
                         {
                             Color = defaultBoxPaint,
-                            Height = 40,
+                            Height = DiscretesCapability.LightSig2Way.BoxHght,
                             Width = 17.5,
                             HorizOffset = (GetWidth() - 10 - 7.5) * 0.5,
                             VertOffset = GetHeight() * 0.5 - 40 - 20

@@ -93,8 +93,8 @@ namespace DiscretesCapability.Droid.Controls
                         new Post
                         {
                             Color = defaultPostPaint,
-                            Height = 40,
-                            Width = 8,
+                            Height = DiscretesCapability.LightSig3Way.PostHght,
+                            Width = DiscretesCapability.LightSig3Way.PostWdth,
                             HorizOffset = -(GetWidth() - 10) * 0.5,
                             VertOffset = GetHeight() * 0.5 - 20
                         }
@@ -120,7 +120,7 @@ namespace DiscretesCapability.Droid.Controls
                         new Box
                         {
                             Color = defaultBoxPaint,
-                            Height = 60,
+                            Height = DiscretesCapability.LightSig3Way.BoxHght,
                             Width = 17.5,
                             HorizOffset = -(GetWidth() - 10 - 7.5) * 0.5,
                             VertOffset = GetHeight() * 0.5 - 40 - 30
