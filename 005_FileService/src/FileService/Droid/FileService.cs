@@ -16,7 +16,7 @@ namespace FileService.Droid
             try
             {
                 var path = Path.Combine(Environment.GetExternalStoragePublicDirectory(Environment.DirectoryDownloads).ToString(), fileName);
-                return System.IO.File.ReadAllText(path);
+                return File.ReadAllText(path);
             }
             catch (Exception)
             {
@@ -46,7 +46,7 @@ namespace FileService.Droid
             message = string.Empty;
 
             // check empty
-            if (string.IsNullOrEmpty(fileName) || string.IsNullOrWhiteSpace(fileName))
+            if (string.IsNullOrWhiteSpace(fileName))
             {
                 message = @"File name cannot be empty.";
                 return false;
