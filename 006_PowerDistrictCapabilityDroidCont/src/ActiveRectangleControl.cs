@@ -52,7 +52,7 @@ namespace PowerDistrictCapability.Droid.Controls
                 case Handle.LeftSizePad:
                     dx = newX - LeftHandlePos.X;
                     // Moving left makes dx negative, which grows the frame, hence the subtraction.
-                    scale = (double)dx / (double)_defaultWdth;
+                    scale = dx / _defaultWdth;
                     MappedLogicalDevice.ExpansionX -= scale;
                     MappedLogicalDevice.PositionX += dx / 2;
                     break;
@@ -60,19 +60,19 @@ namespace PowerDistrictCapability.Droid.Controls
                     // The sign is reversed so that an upward drag, which lowers Y, yields a
                     // positive dx that grows the frame.
                     dx = TopHandlePos.Y - newY;
-                    scale = (double)dx / (double)_defaultHght;
+                    scale = dx / _defaultHght;
                     MappedLogicalDevice.ExpansionY += scale;
                     MappedLogicalDevice.PositionY -= dx / 2;
                     break;
                 case Handle.RightSizePad:
                     dx = newX - RightHandlePos.X;
-                    scale = (double)dx / (double)_defaultWdth;
+                    scale = dx / _defaultWdth;
                     MappedLogicalDevice.ExpansionX += scale;
                     MappedLogicalDevice.PositionX += dx / 2;
                     break;
                 case Handle.BottomSizePad:
                     dx = newY - BottomHandlePos.Y;
-                    scale = (double)dx / (double)_defaultHght;
+                    scale = dx / _defaultHght;
                     MappedLogicalDevice.ExpansionY += scale;
                     MappedLogicalDevice.PositionY += dx / 2;
                     break;
@@ -216,10 +216,10 @@ namespace PowerDistrictCapability.Droid.Controls
         /// </summary>
         protected RectF LeftHandleRect { get { return new RectF(
             (float)(this.Left - _defaultHandleWidth / 2), (float)(this.Centroid.Y - _defaultHandleHeight / 2),
-            (float)(this.Left + _defaultHandleHeight / 2), (float)(this.Centroid.Y + _defaultHandleHeight / 2)); } }
+            (float)(this.Left + _defaultHandleWidth / 2), (float)(this.Centroid.Y + _defaultHandleHeight / 2)); } }
         protected RectF RightHandleRect { get { return new RectF(
             (float)(this.Right - _defaultHandleWidth / 2), (float)(this.Centroid.Y - _defaultHandleHeight / 2),
-            (float)(this.Right + _defaultHandleHeight / 2), (float)(this.Centroid.Y + _defaultHandleHeight / 2)); } }
+            (float)(this.Right + _defaultHandleWidth / 2), (float)(this.Centroid.Y + _defaultHandleHeight / 2)); } }
         protected RectF TopHandleRect { get { return new RectF(
             (float)(this.Centroid.X - _defaultHandleWidth / 2), (float)(this.Top - _defaultHandleHeight / 2),
             (float)(this.Centroid.X + _defaultHandleWidth / 2), (float)(this.Top + _defaultHandleHeight / 2)); } }

@@ -35,7 +35,7 @@ namespace PowerDistrictCapability.Droid.Controls
         }
         protected Android.Graphics.Color LampOnColor
         {
-            get { return _defaultLampOnCollor; }
+            get { return _defaultLampOnColor; }
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace PowerDistrictCapability.Droid.Controls
 
         static private Android.Graphics.Color _defaultArrowColor = Android.Graphics.Color.Red;
         static private Android.Graphics.Color _defaultLampOffColor = Android.Graphics.Color.LightGray;
-        static private Android.Graphics.Color _defaultLampOnCollor = Android.Graphics.Color.Yellow;
+        static private Android.Graphics.Color _defaultLampOnColor = Android.Graphics.Color.Yellow;
         static private Android.Graphics.Color _defaultCurrentColor = Android.Graphics.Color.Black;
         static private Android.Graphics.Color _defaultNameColor = Android.Graphics.Color.Red;
 
@@ -381,8 +381,8 @@ namespace PowerDistrictCapability.Droid.Controls
         /// </summary>
         private void OnCurrentValueChanged() 
         {
-            double who = (Current < 0 ? 0 : Current);
-            CurrentText = string.Format("{0,4:F2}A", who / 1000.0);
+            double currentToUse = (Current < 0 ? 0 : Current);
+            CurrentText = string.Format("{0,4:F2}A", currentToUse / 1000.0);
         }
         
         /// <summary>
@@ -419,8 +419,7 @@ namespace PowerDistrictCapability.Droid.Controls
         /// </summary>
         protected override void MappedLogicalDeviceVM_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Re-reads all three bound attributes. All three must already be bound, or this throws
-            // a NullReferenceException.
+            // Re-reads all three bound attributes; a value whose attribute the device lacks is kept.
             switch (e.PropertyName)
             {
                 case "Attributes":
@@ -474,7 +473,7 @@ namespace PowerDistrictCapability.Droid.Controls
             // Presence lamp
             path = new Android.Graphics.Path(PresenceLamp);
             matrix = new Android.Graphics.Matrix();
-            matrix.SetTranslate((float)(Left + defaultPresencePosX), (float)(Top + defaultArrowPosY));
+            matrix.SetTranslate((float)(Left + defaultPresencePosX), (float)(Top + defaultPresencePosY));
             path.Transform(matrix);
 
             if (Presence)

@@ -35,8 +35,8 @@ namespace PowerDistrictCapability.Droid.Controls
         /// </summary>
         private const double defaultArrowPosX = 8;
         private const double defaultArrowPosY = 17;
-        private const double defaultBriroVoButtonPosX = 40;
-        private const double defaultBriroVoButtonPosY = 17;
+        private const double defaultWtxButtonPosX = 40;
+        private const double defaultWtxButtonPosY = 17;
         private const double defaultChAButtonPosX = 87;
         private const double defaultChAButtonPosY = 17;
         private const double defaultChBButtonPosX = 134;
@@ -142,7 +142,7 @@ namespace PowerDistrictCapability.Droid.Controls
         private static double ModeTextHeight;
 
         private static Path ForwardArrow = new Path();
-        private Rect IxneViaRect;
+        private Rect WtxRect;
         private Rect ChanARect;
         private Rect ChanBRect;
         private Rect ExtRect;
@@ -549,7 +549,7 @@ namespace PowerDistrictCapability.Droid.Controls
         public override void DrawControl(Canvas canvas, bool isEditMode = false, View parent = null)
         {
             base.DrawControl(canvas, isEditMode);
-            Path HPath = null;
+            Path path = null;
             Android.Graphics.Matrix translationMatrix = new Android.Graphics.Matrix();
             // draw the images
             switch (Up)
@@ -558,7 +558,7 @@ namespace PowerDistrictCapability.Droid.Controls
                 // draws no shape.
                 case 0:
                     {
-                        HPath = new Path(Block);
+                        path = new Path(Block);
                     }
                     break;
                 case 1:
@@ -572,7 +572,7 @@ namespace PowerDistrictCapability.Droid.Controls
                     {
                         // Even modes 2, 4, 6 and 8 point the arrow the other way. The rotation is
                         // applied before the translation so it turns about the shape's own centre.
-                        HPath = new Path(ForwardArrow);
+                        path = new Path(ForwardArrow);
                         if (Up == 2 || Up == 4 || Up == 6 || Up == 8)
                         {
                             translationMatrix.PostRotate(180);
@@ -583,44 +583,44 @@ namespace PowerDistrictCapability.Droid.Controls
                 case 22:
                 case 23:
                     {
-                        HPath = new Path(Block);
+                        path = new Path(Block);
                     }
                     break;
                 default:
                     break;
             }
             // shift to the controls position
-            if (HPath != null)
+            if (path != null)
             {
                 // The x offset adds half the arrow width because the paths are centred on their
                 // origin. The shape's centre lands at Left + 23, Top + 17.
                 translationMatrix.PostTranslate((float)(Left + controlBlockLeftPos + ArrowWidth / 2), (float)(Top + controlBlockTopPos));
-                HPath.Transform(translationMatrix);
-                canvas.DrawPath(HPath, ArrowPaint);
+                path.Transform(translationMatrix);
+                canvas.DrawPath(path, ArrowPaint);
             }
             Paint.FontMetrics fontMetrics = ModeTextPaint.GetFontMetrics();
-            float briroVoLength = ModeTextPaint.MeasureText("WTX");
-            float briroVoHeight = fontMetrics.Bottom - fontMetrics.Top;
+            float wtxTextLength = ModeTextPaint.MeasureText("WTX");
+            float modeTextHeight = fontMetrics.Bottom - fontMetrics.Top;
             // All four button rectangles use the width of "WTX" and the full font height, centred
             // vertically on Top + 17.
-            IxneViaRect = new Rect((int)(Left + defaultBriroVoButtonPosX),
-                (int)(Top + controlBlockTopPos - briroVoHeight / 2),
-                (int)(Left + defaultBriroVoButtonPosX + briroVoLength),
-                (int)(Top + controlBlockTopPos + briroVoHeight / 2));
+            WtxRect = new Rect((int)(Left + defaultWtxButtonPosX),
+                (int)(Top + controlBlockTopPos - modeTextHeight / 2),
+                (int)(Left + defaultWtxButtonPosX + wtxTextLength),
+                (int)(Top + controlBlockTopPos + modeTextHeight / 2));
             ChanARect = new Rect((int)(Left + defaultChAButtonPosX),
-                (int)(Top + controlBlockTopPos - briroVoHeight / 2),
-                (int)(Left + defaultChAButtonPosX + briroVoLength),
-                (int)(Top + controlBlockTopPos + briroVoHeight / 2));
+                (int)(Top + controlBlockTopPos - modeTextHeight / 2),
+                (int)(Left + defaultChAButtonPosX + wtxTextLength),
+                (int)(Top + controlBlockTopPos + modeTextHeight / 2));
             ChanBRect = new Rect((int)(Left + defaultChBButtonPosX),
-                (int)(Top + controlBlockTopPos - briroVoHeight / 2),
-                (int)(Left + defaultChBButtonPosX + briroVoLength),
-                (int)(Top + controlBlockTopPos + briroVoHeight / 2));
-            canvas.DrawRect(IxneViaRect, ModeTextBackgroundPaint);
+                (int)(Top + controlBlockTopPos - modeTextHeight / 2),
+                (int)(Left + defaultChBButtonPosX + wtxTextLength),
+                (int)(Top + controlBlockTopPos + modeTextHeight / 2));
+            canvas.DrawRect(WtxRect, ModeTextBackgroundPaint);
             // Text is drawn at a baseline of Top + 17 + fontMetrics.Bottom. Each label is
             // highlighted for its pair of modes: WTX for 1/2, EXT for 3/4, CHA for 5/6 and CHB for
             // 7/8.
             canvas.DrawText("WTX",
-                (float)(Left + defaultBriroVoButtonPosX),
+                (float)(Left + defaultWtxButtonPosX),
                 (float)(Top + controlBlockTopPos + fontMetrics.Bottom),
                 (Up == 1 || Up == 2 ? SelectedModeTextPaint : ModeTextPaint));
             canvas.DrawRect(ChanARect, ModeTextBackgroundPaint);
@@ -634,28 +634,28 @@ namespace PowerDistrictCapability.Droid.Controls
                 (float)(Top + controlBlockTopPos + fontMetrics.Bottom),
                 (Up == 7 || Up == 8 ? SelectedModeTextPaint : ModeTextPaint));
             ExtRect = new Rect((int)(Left + defaultExtButtonPosX),
-                (int)(Top + controlBlockTopPos - briroVoHeight / 2),
-                (int)(Left + defaultExtButtonPosX + briroVoLength),
-                (int)(Top + controlBlockTopPos + briroVoHeight / 2));
+                (int)(Top + controlBlockTopPos - modeTextHeight / 2),
+                (int)(Left + defaultExtButtonPosX + wtxTextLength),
+                (int)(Top + controlBlockTopPos + modeTextHeight / 2));
             canvas.DrawRect(ExtRect, ModeTextBackgroundPaint);
             canvas.DrawText("EXT",
                 (float)(Left + defaultExtButtonPosX),
                 (float)(Top + controlBlockTopPos + fontMetrics.Bottom),
                 (Up == 3 || Up == 4 ? SelectedModeTextPaint : ModeTextPaint));
 
-            HPath = new Path(PresenceLamp);
+            path = new Path(PresenceLamp);
             // This uses a fresh matrix so the arrow's rotation and offset are not carried over to
             // the lamp.
             translationMatrix = new Android.Graphics.Matrix();
             translationMatrix.SetTranslate((float)(Left + defaultPresencePosX + PresenceWidth / 2), (float)(Top + controlBlockTopPos));
-            HPath.Transform(translationMatrix);
+            path.Transform(translationMatrix);
             if (Presence)
             {
-                canvas.DrawPath(HPath, LampOnPaint);
+                canvas.DrawPath(path, LampOnPaint);
             }
             else
             {
-                canvas.DrawPath(HPath, LampOffPaint);
+                canvas.DrawPath(path, LampOffPaint);
             }
             if (CurrentText != null)
             {
@@ -668,9 +668,9 @@ namespace PowerDistrictCapability.Droid.Controls
                 canvas.DrawText("0.00A", (float)(Left + defaultCurrentPosX), (float)(Top + controlBlockTopPos + fontMetrics.Bottom), CurrentTextPaint);
             }
             // The name is drawn only when a mapped device with a non-null name exists.
-            if (((LogicalDeviceVM)MappedLogicalDevice)?.LogicalDeviceName != null)
+            if (MappedLogicalDevice?.LogicalDeviceName != null)
             {
-                canvas.DrawText(((LogicalDeviceVM)MappedLogicalDevice).LogicalDeviceName, (float)(Left + defaultNamePosX), (float)(Top + controlBlockTopPos + fontMetrics.Bottom), NameTextPaint);
+                canvas.DrawText(MappedLogicalDevice.LogicalDeviceName, (float)(Left + defaultNamePosX), (float)(Top + controlBlockTopPos + fontMetrics.Bottom), NameTextPaint);
             }
         }
 
@@ -711,7 +711,7 @@ namespace PowerDistrictCapability.Droid.Controls
             }
             // The button tests use screen coordinates because the rectangles already include
             // Left/Top. The WTX button reports "DC".
-            if (IxneViaRect.Contains(locationPosition.X, locationPosition.Y))
+            if (WtxRect.Contains(locationPosition.X, locationPosition.Y))
             {
                 return "DC";
             }
