@@ -472,14 +472,14 @@ namespace Repository
             var existingLogicalDevices = GetLogicalDeviceSMs();
             var existingLogicalDeviceNames = existingLogicalDevices.Select(ld => ld.LogicalDeviceName);
             // The ToArray runs the id-assigning Select once, before any rows are created.
-            var logicalDeviceSMS = logicalDevices.Where(ld => !existingLogicalDeviceNames.Contains(ld.LogicalDeviceName))
+            var newLogicalDeviceSMs = logicalDevices.Where(ld => !existingLogicalDeviceNames.Contains(ld.LogicalDeviceName))
                                                     .Select(ld =>
                                                     {
                                                                 ld.LogicalDeviceId = nextLogicalDeviceId++;
                                                                 return ld;
                                                      }).ToArray();
-            _repository.CreateLogicalDevices(logicalDeviceSMS);
-            foreach(var logicalDevice in logicalDeviceSMS)
+            _repository.CreateLogicalDevices(newLogicalDeviceSMs);
+            foreach(var logicalDevice in newLogicalDeviceSMs)
             {
                 _repository.CreateLogicalDeviceAttributes(logicalDevice.Attributes.Select(lda => {
                     lda.LogicalDeviceId = logicalDevice.LogicalDeviceId;
