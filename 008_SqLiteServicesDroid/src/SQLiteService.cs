@@ -187,9 +187,9 @@ inner join FeatureM f on f.FeatureId = sf.FeatureId where f.RegionMapId = ?", re
                 {
                     // ToArray materialises the ids before the loop deletes rows from the tables
                     // being read.
-                    foreach(var feature in cn.Query<FeatureM>(@"select f.* from StaticFeatureM sf inner join FeatureM f on f.FeatureId = sf.FeatureId where f.FeatureId = ?", deletedTrack.FeatureId).Select(f => f.FeatureId).ToArray())
+                    foreach(var featureId in cn.Query<FeatureM>(@"select f.* from StaticFeatureM sf inner join FeatureM f on f.FeatureId = sf.FeatureId where f.FeatureId = ?", deletedTrack.FeatureId).Select(f => f.FeatureId).ToArray())
                     {
-                        cn.Execute(@"delete from FeatureM where FeatureId = ?", feature);
+                        cn.Execute(@"delete from FeatureM where FeatureId = ?", featureId);
                     }
                     cn.Execute(@"delete from StaticFeatureM where FeatureId = ?", deletedTrack.FeatureId);
                 }
@@ -266,7 +266,7 @@ inner join FeatureM f on f.FeatureId = sf.FeatureId where f.RegionMapId = ?", re
                 var controllerNets = cn.Query<ControllerNetM>(
                                     @"select ControllerNetId from ControllerNetM");
                 return controllerNets.Count() > 0 ?
-                                                controllerNets.Max(cn => cn.ControllerNetId) :
+                                                controllerNets.Max(net => net.ControllerNetId) :
                                                 0;
             }
         }
@@ -318,9 +318,9 @@ inner join FeatureM f on f.FeatureId = sf.FeatureId where f.RegionMapId = ?", re
         {
             using (var cn = GetConnection())
             {
-                var staticFeatures = cn.Query<FeatureM>("select FeatureId from FeatureM");
-                return staticFeatures.Count() > 0 ?
-                                            staticFeatures.Max(f => f.FeatureId) :
+                var features = cn.Query<FeatureM>("select FeatureId from FeatureM");
+                return features.Count() > 0 ?
+                                            features.Max(f => f.FeatureId) :
                                             0;
             }
         }
@@ -520,9 +520,9 @@ where (? or not exists(select ldcm.LogicalDeviceId from LogicalDeviceControlMapp
         {
             using(var cn = GetConnection())
             {
-                var logicalDeviceTypeStateTransitionVMs = cn.Query<LogicalDeviceTypeStateTransitionM>(
+                var logicalDeviceTypeStateTransitions = cn.Query<LogicalDeviceTypeStateTransitionM>(
                     @"select ldtst.* from LogicalDeviceTypeStateTransitionM ldtst where ldtst.LogicalDeviceTypeId = ? and ldtst.LogicalDeviceTypeBeginStateId = ?", logicalDeviceTypeId, logicalDeviceTypeStateId);
-                return logicalDeviceTypeStateTransitionVMs;
+                return logicalDeviceTypeStateTransitions;
             }
         }
 
@@ -577,9 +577,9 @@ where ldtca.LogicalDeviceTypeControlId = ?", logicalDeviceTypeControlId);
         {
             using (var cn = GetConnection())
             {
-                var lds = cn.Query<LogicalDeviceTypeM>(@"select * from LogicalDeviceTypeM");
+                var types = cn.Query<LogicalDeviceTypeM>(@"select * from LogicalDeviceTypeM");
 
-                return lds;
+                return types;
             }
         }
 
@@ -587,9 +587,9 @@ where ldtca.LogicalDeviceTypeControlId = ?", logicalDeviceTypeControlId);
         {
             using (var cn = GetConnection())
             {
-                var lds = cn.Query<LogicalDeviceTypeControlM>(@"select * from LogicalDeviceTypeControlM");
+                var controls = cn.Query<LogicalDeviceTypeControlM>(@"select * from LogicalDeviceTypeControlM");
 
-                return lds;
+                return controls;
             }
         }
 
@@ -597,9 +597,9 @@ where ldtca.LogicalDeviceTypeControlId = ?", logicalDeviceTypeControlId);
         {
             using (var cn = GetConnection())
             {
-                var lds = cn.Query<LogicalDeviceTypeControlAttributeM>(@"select * from LogicalDeviceTypeControlAttributeM");
+                var controlAttributes = cn.Query<LogicalDeviceTypeControlAttributeM>(@"select * from LogicalDeviceTypeControlAttributeM");
 
-                return lds;
+                return controlAttributes;
             }
         }
 
@@ -607,9 +607,9 @@ where ldtca.LogicalDeviceTypeControlId = ?", logicalDeviceTypeControlId);
         {
             using (var cn = GetConnection())
             {
-                var lds = cn.Query<LogicalDeviceTypeControlCapabilityM>(@"select * from LogicalDeviceTypeControlCapabilityM");
+                var controlCapabilities = cn.Query<LogicalDeviceTypeControlCapabilityM>(@"select * from LogicalDeviceTypeControlCapabilityM");
 
-                return lds;
+                return controlCapabilities;
             }
         }
 
@@ -617,9 +617,9 @@ where ldtca.LogicalDeviceTypeControlId = ?", logicalDeviceTypeControlId);
         {
             using (var cn = GetConnection())
             {
-                var lds = cn.Query<LogicalDeviceTypeAttributeM>(@"select * from LogicalDeviceTypeAttributeM");
+                var attributes = cn.Query<LogicalDeviceTypeAttributeM>(@"select * from LogicalDeviceTypeAttributeM");
 
-                return lds;
+                return attributes;
             }
         }
 
@@ -627,9 +627,9 @@ where ldtca.LogicalDeviceTypeControlId = ?", logicalDeviceTypeControlId);
         {
             using (var cn = GetConnection())
             {
-                var lds = cn.Query<LogicalDeviceTypeStateM>(@"select * from LogicalDeviceTypeStateM");
+                var states = cn.Query<LogicalDeviceTypeStateM>(@"select * from LogicalDeviceTypeStateM");
 
-                return lds;
+                return states;
             }
         }
 
@@ -949,9 +949,9 @@ where ldtca.LogicalDeviceTypeControlId = ?", logicalDeviceTypeControlId);
         {
             using(var cn = GetConnection())
             {
-                var logicalDeviceMs = cn.Query<LogicalDeviceM>("select ld.* from LogicalDeviceM ld where ld.LogicalDeviceKey = ?", logicalDeviceKey).FirstOrDefault();
+                var logicalDevice = cn.Query<LogicalDeviceM>("select ld.* from LogicalDeviceM ld where ld.LogicalDeviceKey = ?", logicalDeviceKey).FirstOrDefault();
 
-                return logicalDeviceMs;
+                return logicalDevice;
             }
         }
 
@@ -1021,10 +1021,10 @@ inner join FeatureM f on f.FeatureId = mld.FeatureId where f.RegionMapId = ?", r
             using(var cn = GetConnection())
             {
                 cn.Execute("delete from LogicalDeviceTypeAttachmentM");
-                foreach(var ldtsav in standardLogicalDeviceTypeAttachmentValues)
+                foreach(var attachment in standardLogicalDeviceTypeAttachmentValues)
                 {
                     cn.Execute("insert into LogicalDeviceTypeAttachmentM (LogicalDeviceTypeAttachmentId, LogicalDeviceTypeId, DisplayName) values (?,?,?)",
-                        ldtsav.LogicalDeviceTypeAttachmentId, ldtsav.LogicalDeviceTypeId, ldtsav.DisplayName);
+                        attachment.LogicalDeviceTypeAttachmentId, attachment.LogicalDeviceTypeId, attachment.DisplayName);
                 }
             }
         }
@@ -1034,10 +1034,10 @@ inner join FeatureM f on f.FeatureId = mld.FeatureId where f.RegionMapId = ?", r
             using (var cn = GetConnection())
             {
                 cn.Execute("delete from LogicalDeviceTypeStateConnectM");
-                foreach (var ldtsav in standardLogicalDeviceTypeStateConnectValues)
+                foreach (var stateConnect in standardLogicalDeviceTypeStateConnectValues)
                 {
                     cn.Execute("insert into LogicalDeviceTypeStateConnectM (LogicalDeviceTypeStateId, LogicalDeviceTypeId, LogicalDeviceTypeSourceConnectId, LogicalDeviceTypeDestConnectId) values (?,?,?,?)", 
-                        ldtsav.LogicalDeviceTypeStateId, ldtsav.LogicalDeviceTypeId, ldtsav.LogicalDeviceTypeSourceConnectId, ldtsav.LogicalDeviceTypeDestConnectId);
+                        stateConnect.LogicalDeviceTypeStateId, stateConnect.LogicalDeviceTypeId, stateConnect.LogicalDeviceTypeSourceConnectId, stateConnect.LogicalDeviceTypeDestConnectId);
                 }
             }
         }
@@ -1083,8 +1083,8 @@ inner join FeatureM f on f.FeatureId = mld.FeatureId where f.RegionMapId = ?", r
         {
             using (var cn = GetConnection())
             {
-                var controllerNettings = cn.Query<ControllerNetM>("select cn.* from ControllerNetM cn");
-                return controllerNettings;
+                var controllerNets = cn.Query<ControllerNetM>("select cn.* from ControllerNetM cn");
+                return controllerNets;
             }
         }
 
@@ -1102,7 +1102,7 @@ inner join FeatureM f on f.FeatureId = mld.FeatureId where f.RegionMapId = ?", r
                 // sequence, and again on every further enumeration; the sequence must be
                 // enumerated only once. A net counts as existing when its SSID matches. Two inputs
                 // with the same new SSID are both inserted.
-                var newNets = controllerNets.Where(cn => !existingControllerNets.Any(ecn => ecn.SSID == cn.SSID)).Select(cn => { cn.ControllerNetId = ++latestControllerNetId;  return cn; });
+                var newNets = controllerNets.Where(net => !existingControllerNets.Any(ecn => ecn.SSID == net.SSID)).Select(net => { net.ControllerNetId = ++latestControllerNetId;  return net; });
 
                 // The second argument runs all inserts in one transaction, so either every new net
                 // is stored or none is.
@@ -1114,8 +1114,8 @@ inner join FeatureM f on f.FeatureId = mld.FeatureId where f.RegionMapId = ?", r
         {
             using (var cn = GetConnection())
             {
-                var controllerNettings = cn.Query<SettingM>("select st.* from SettingM st");
-                return controllerNettings;
+                var settings = cn.Query<SettingM>("select st.* from SettingM st");
+                return settings;
             }
         }
 
