@@ -10,9 +10,9 @@ namespace SwitchCapability.Droid.Controls
     public class DSSwitchControl : TwoBarSwitchControl
     {
         #region Protected Properties
-        protected Point NWExitPt { get { return FigurePoint(0, 0); } }
+        protected Point NWExitPt { get { return FigurePoint(SwitchCapability.DSSwitchControl.P1X, SwitchCapability.DSSwitchControl.P1Y); } }
         protected Point SWExitPt { get { return FigurePoint(SwitchCapability.DSSwitchControl.P8X, SwitchCapability.DSSwitchControl.P8Y); } }
-        protected Point NEExitPt { get { return FigurePoint(100, 0); } }
+        protected Point NEExitPt { get { return FigurePoint(SwitchCapability.DSSwitchControl.P2X, SwitchCapability.DSSwitchControl.P2Y); } }
         protected Point SEExitPt { get { return FigurePoint(SwitchCapability.DSSwitchControl.P9X, SwitchCapability.DSSwitchControl.P9Y); } }
         protected Point Blade1SwivelPt { get { return FigurePoint(SwitchCapability.DSSwitchControl.P5X, SwitchCapability.DSSwitchControl.P5Y); } }
         /// <summary>
@@ -84,7 +84,7 @@ namespace SwitchCapability.Droid.Controls
         #region Public Methods
         protected override double GetWidth()
         {
-            return 100;
+            return SwitchCapability.DSSwitchControl.Wdth;
         }
 
         protected override double GetHeight()

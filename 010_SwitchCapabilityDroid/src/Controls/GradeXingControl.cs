@@ -10,9 +10,9 @@ namespace SwitchCapability.Droid.Controls
     public class GradeXingControl : XIngControl
     {
         #region Protected Properties
-        protected override Point NWExitPt { get { return FigurePoint(0, 0); } }
+        protected override Point NWExitPt { get { return FigurePoint(SwitchCapability.GradeXingControl.P1X, SwitchCapability.GradeXingControl.P1Y); } }
         protected override Point SWExitPt { get { return FigurePoint(SwitchCapability.GradeXingControl.P4X, SwitchCapability.GradeXingControl.P4Y); } }
-        protected override Point NEExitPt { get { return FigurePoint(100, 0); } }
+        protected override Point NEExitPt { get { return FigurePoint(SwitchCapability.GradeXingControl.P2X, SwitchCapability.GradeXingControl.P2Y); } }
         protected override Point SEExitPt { get { return FigurePoint(SwitchCapability.GradeXingControl.P5X, SwitchCapability.GradeXingControl.P5Y); } }
         #endregion
 
@@ -22,7 +22,7 @@ namespace SwitchCapability.Droid.Controls
         /// </summary>
         protected override double GetWidth()
         {
-            return 100;
+            return SwitchCapability.GradeXingControl.Wdth;
         }
 
         protected override double GetHeight()

@@ -136,7 +136,7 @@ namespace SwitchCapability.Droid.Controls
             var y = MappedLogicalDevice.PositionY;
             // The device name is centred on the device position because the paint uses centre
             // alignment.
-            canvas.DrawText(((Contract.Model.LogicalDeviceVM)MappedLogicalDevice).LogicalDeviceName,
+            canvas.DrawText(MappedLogicalDevice.LogicalDeviceName,
                 (float)x, (float)y, text_paint);
         }
     }

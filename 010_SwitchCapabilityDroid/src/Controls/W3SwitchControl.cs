@@ -13,7 +13,7 @@ namespace SwitchCapability.Droid.Controls
         protected Point EntryPt { get { return FigurePoint(SwitchCapability.W3SwitchControl.P7X, SwitchCapability.W3SwitchControl.P7Y); } }
         protected Point UnthrownExitPt { get { return FigurePoint(SwitchCapability.W3SwitchControl.P8X, SwitchCapability.W3SwitchControl.P8Y); } }
         protected Point Thrown1ExitPt { get { return FigurePoint(SwitchCapability.W3SwitchControl.P4X, SwitchCapability.W3SwitchControl.P4Y); } }
-        protected Point Thrown2ExitPt { get { return FigurePoint(0, 0); } }
+        protected Point Thrown2ExitPt { get { return FigurePoint(SwitchCapability.W3SwitchControl.P1X, SwitchCapability.W3SwitchControl.P1Y); } }
         protected Point Blade1SwivelPt { get { return FigurePoint(SwitchCapability.W3SwitchControl.P3X, SwitchCapability.W3SwitchControl.P3Y); } }
         protected Point Blade2SwivelPt { get { return FigurePoint(SwitchCapability.W3SwitchControl.P6X, SwitchCapability.W3SwitchControl.P6Y); } }
         protected Point Blade1UnthrownPt { get { return FigurePoint(SwitchCapability.W3SwitchControl.P2X, SwitchCapability.W3SwitchControl.P2Y); } }
@@ -79,7 +79,7 @@ namespace SwitchCapability.Droid.Controls
         #region Public Methods
         protected override double GetWidth()
         {
-            return 100;
+            return SwitchCapability.W3SwitchControl.Wdth;
         }
 
         protected override double GetHeight()

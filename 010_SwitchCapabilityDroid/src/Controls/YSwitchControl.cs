@@ -26,13 +26,13 @@ namespace SwitchCapability.Droid.Controls
                 };
             }
         }
-        protected override Point UnthrownExitPt { get { return FigurePoint(0, SwitchCapability.YSwitchControl.P5Y); } }
-        protected override Point ThrownExitPt { get { return FigurePoint(0, 0); } }
-        protected override Point EntryPt { get { return FigurePoint(100, SwitchCapability.YSwitchControl.P4Y); } }
+        protected override Point UnthrownExitPt { get { return FigurePoint(SwitchCapability.YSwitchControl.P5X, SwitchCapability.YSwitchControl.P5Y); } }
+        protected override Point ThrownExitPt { get { return FigurePoint(SwitchCapability.YSwitchControl.P1X, SwitchCapability.YSwitchControl.P1Y); } }
+        protected override Point EntryPt { get { return FigurePoint(SwitchCapability.YSwitchControl.P4X, SwitchCapability.YSwitchControl.P4Y); } }
         /// <summary>
         /// The swivel lies at x 80, 20 units in from the entry side.
         /// </summary>
-        protected override Point SwivelPt { get { return FigurePoint(80, SwitchCapability.YSwitchControl.P3Y); } }
+        protected override Point SwivelPt { get { return FigurePoint(SwitchCapability.YSwitchControl.P3X, SwitchCapability.YSwitchControl.P3Y); } }
         protected override Point UnthrownBladePt { get { return FigurePoint(SwitchCapability.YSwitchControl.P6X, SwitchCapability.YSwitchControl.P6Y); } }
         protected override Point ThrownBladePt { get { return FigurePoint(SwitchCapability.YSwitchControl.P2X, SwitchCapability.YSwitchControl.P2Y); } }
         #endregion
@@ -64,22 +64,22 @@ namespace SwitchCapability.Droid.Controls
     public class RHSwitchControl : TwoWaySwitchControl
     {
         #region Protected Properties
-        protected override Point UnthrownExitPt { get { return FigurePoint(0, SwitchCapability.RHSwitchControl.P1Y); } }
-        protected override Point ThrownExitPt { get { return FigurePoint(0, 0); } }
-        protected override Point EntryPt { get { return FigurePoint(100, SwitchCapability.RHSwitchControl.P4Y); } }
-        protected override Point SwivelPt { get { return FigurePoint(80, SwitchCapability.RHSwitchControl.P3Y); } }
+        protected override Point UnthrownExitPt { get { return FigurePoint(SwitchCapability.RHSwitchControl.P1X, SwitchCapability.RHSwitchControl.P1Y); } }
+        protected override Point ThrownExitPt { get { return FigurePoint(SwitchCapability.RHSwitchControl.P5X, SwitchCapability.RHSwitchControl.P5Y); } }
+        protected override Point EntryPt { get { return FigurePoint(SwitchCapability.RHSwitchControl.P4X, SwitchCapability.RHSwitchControl.P4Y); } }
+        protected override Point SwivelPt { get { return FigurePoint(SwitchCapability.RHSwitchControl.P3X, SwitchCapability.RHSwitchControl.P3Y); } }
         /// <summary>
         /// The unthrown blade ends at x 20, the same distance from the left edge as the swivel is
         /// from the right.
         /// </summary>
-        protected override Point UnthrownBladePt { get { return FigurePoint(20, SwitchCapability.RHSwitchControl.P2Y); } }
+        protected override Point UnthrownBladePt { get { return FigurePoint(SwitchCapability.RHSwitchControl.P2X, SwitchCapability.RHSwitchControl.P2Y); } }
         protected override Point ThrownBladePt { get { return FigurePoint(SwitchCapability.RHSwitchControl.P6X, SwitchCapability.RHSwitchControl.P6Y); } }
         #endregion
 
         #region Public Methods
         protected override double GetWidth()
         {
-            return 100;
+            return SwitchCapability.RHSwitchControl.Wdth;
         }
 
         protected override double GetHeight()
@@ -102,17 +102,17 @@ namespace SwitchCapability.Droid.Controls
     public class LHSwitchControl : TwoWaySwitchControl
     {
         #region Protected Properties
-        protected override Point UnthrownExitPt { get { return FigurePoint(0, 0); } }
-        protected override Point ThrownExitPt { get { return FigurePoint(0, SwitchCapability.LHSwitchControl.P5Y); } }
-        protected override Point EntryPt { get { return FigurePoint(100, 0); } }
-        protected override Point SwivelPt { get { return FigurePoint(80, 0); } }
-        protected override Point UnthrownBladePt { get { return FigurePoint(20, 0); } }
+        protected override Point UnthrownExitPt { get { return FigurePoint(SwitchCapability.LHSwitchControl.P1X, SwitchCapability.LHSwitchControl.P1Y); } }
+        protected override Point ThrownExitPt { get { return FigurePoint(SwitchCapability.LHSwitchControl.P5X, SwitchCapability.LHSwitchControl.P5Y); } }
+        protected override Point EntryPt { get { return FigurePoint(SwitchCapability.LHSwitchControl.P4X, SwitchCapability.LHSwitchControl.P4Y); } }
+        protected override Point SwivelPt { get { return FigurePoint(SwitchCapability.LHSwitchControl.P3X, SwitchCapability.LHSwitchControl.P3Y); } }
+        protected override Point UnthrownBladePt { get { return FigurePoint(SwitchCapability.LHSwitchControl.P2X, SwitchCapability.LHSwitchControl.P2Y); } }
         protected override Point ThrownBladePt { get { return FigurePoint(SwitchCapability.LHSwitchControl.P6X, SwitchCapability.LHSwitchControl.P6Y); } }
         #endregion
         #region Public Methods
         protected override double GetWidth()
         {
-            return 100;
+            return SwitchCapability.LHSwitchControl.Wdth;
         }
 
         protected override double GetHeight()
