@@ -155,7 +155,7 @@ namespace TowerOperator
         {
             // The picker index is passed straight through, so it is -1 when nothing is selected.
             DevicesVM.SetSelectedLogicalDeviceCategory(LogicalDeviceCategoryPicker.SelectedIndex);
-            DisableForDevicespecialFunction(false); // don't show "actions"
+            DisableForDevicesSpecialFunction(false); // don't show "actions"
         }
 
         /// <summary>
@@ -169,7 +169,7 @@ namespace TowerOperator
             CreateDeviceMessage.Text = NewLogicalDeviceNameTextBox.Text = string.Empty;
             CreateDeviceMessage.TextColor = Main.InfoMessageColor;
             LogicalDeviceCreateContinue.IsEnabled = LogicalDeviceCreateCancel.IsEnabled = true;
-            DisableForDevicespecialFunction(true);  // show "actions" (devices list?: hide controls, hide clear/export devices button, etc) and disable buttons
+            DisableForDevicesSpecialFunction(true);  // show "actions" (devices list?: hide controls, hide clear/export devices button, etc) and disable buttons
 
             NewLogicalDevicePopup.IsVisible = true; // "create" dialog        
             // The popup takes the place of the list and the empty-list message while open.
@@ -227,7 +227,7 @@ namespace TowerOperator
                     // retried.
                     LogicalDeviceCreateCancel.IsEnabled = true;
                     // Recomputes the button states from the devices now present.
-                    DisableForDevicespecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)                    
+                    DisableForDevicesSpecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)                    
                 });
             });
         }
@@ -242,7 +242,7 @@ namespace TowerOperator
             // Both the list and the empty message are made visible; which one the user sees is
             // left to their own bindings.
             NoLogicalDevicesMessageGrid.IsVisible = LogicalDevicesListScroll.IsVisible = true;
-            DisableForDevicespecialFunction(false); // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
+            DisableForDevicesSpecialFunction(false); // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
         }
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace TowerOperator
             DeleteDeviceMessage.Text = string.Empty;
             DeleteDeviceMessage.TextColor = Main.InfoMessageColor;
             DeleteLogicalDeviceContinue.IsEnabled = DeleteLogicalDeviceCancel.IsEnabled = true;
-            DisableForDevicespecialFunction(true);  // show "actions" (devices list: hide controls, hide clear/export devices buttons, etc) and disable buttons
+            DisableForDevicesSpecialFunction(true);  // show "actions" (devices list: hide controls, hide clear/export devices buttons, etc) and disable buttons
 
             DeleteLogicalDevicePopup.IsVisible = true; // "delete" dialog
             NoLogicalDevicesMessageGrid.IsVisible = LogicalDevicesListScroll.IsVisible = false; // therefore need to hide this
@@ -270,7 +270,7 @@ namespace TowerOperator
 
             LogicalDevicesListScroll.IsVisible = true;  // show the "devices" tab list "dialog"
 
-            DisableForDevicespecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)            
+            DisableForDevicesSpecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)            
         }
 
         /// <summary>
@@ -314,7 +314,7 @@ namespace TowerOperator
                         DeleteDeviceMessage.Text = message;
                     }
                     DeleteLogicalDeviceCancel.IsEnabled = true;
-                    DisableForDevicespecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)                    
+                    DisableForDevicesSpecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)                    
                 });
             });
         }
@@ -328,7 +328,7 @@ namespace TowerOperator
             ClearDeviceMessage.Text = string.Empty;
             ClearDeviceMessage.TextColor = Main.InfoMessageColor;
             ClearLogicalDeviceContinue.IsEnabled = ClearLogicalDeviceCancel.IsEnabled = true;
-            DisableForDevicespecialFunction(true);  // show "actions" (devices list: hide controls, hide clear/export devices buttons, etc) and disable buttons
+            DisableForDevicesSpecialFunction(true);  // show "actions" (devices list: hide controls, hide clear/export devices buttons, etc) and disable buttons
 
             ClearLogicalDevicePopup.IsVisible = true; // "clear" dialog
             NoLogicalDevicesMessageGrid.IsVisible = LogicalDevicesListScroll.IsVisible = false; // therefore need to hide this
@@ -344,7 +344,7 @@ namespace TowerOperator
 
             LogicalDevicesListScroll.IsVisible = true;  // show the "devices" tab list "dialog"
 
-            DisableForDevicespecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)            
+            DisableForDevicesSpecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)            
         }
 
         /// <summary>
@@ -387,7 +387,7 @@ namespace TowerOperator
                     }
 
                     ClearLogicalDeviceCancel.IsEnabled = true;
-                    DisableForDevicespecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
+                    DisableForDevicesSpecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
                 });
             });
         }
@@ -404,7 +404,7 @@ namespace TowerOperator
             // Shows the current name so the user can see what is being renamed.
             DeviceOldName.Text = DevicesVM.SelectedLogicalDevice?.LogicalDeviceName;
             DeviceNewName.Text = string.Empty;
-            DisableForDevicespecialFunction(true);  // show "actions" (devices list?: hide controls, hide clear/export devices buttons, etc) and disable buttons
+            DisableForDevicesSpecialFunction(true);  // show "actions" (devices list?: hide controls, hide clear/export devices buttons, etc) and disable buttons
 
             RenameDevicePopup.IsVisible = true; // "rename" dialog
             NoLogicalDevicesMessageGrid.IsVisible = LogicalDevicesListScroll.IsVisible = false; // therefore need to hide this
@@ -450,7 +450,7 @@ namespace TowerOperator
                     }
 
                     RenameDeviceContinue.IsEnabled = true;
-                    DisableForDevicespecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
+                    DisableForDevicesSpecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
                 });
             });
         }
@@ -463,7 +463,7 @@ namespace TowerOperator
         {
             RenameDevicePopup.IsVisible = false;
             LogicalDevicesListScroll.IsVisible = true;  // show the "devices" tab list "dialog"
-            DisableForDevicespecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
+            DisableForDevicesSpecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
         }
         #endregion Logical Device Management
 
@@ -477,7 +477,7 @@ namespace TowerOperator
         public void OnExportDevicesClicked(object sender, EventArgs e)
         {
             ExportDevicesFileNameTextBox.Text = ExportDeviceMessage.Text = string.Empty;
-            DisableForDevicespecialFunction(true);  // show "actions" (devices list: hide controls, hide clear/export devices buttons, etc) and disable buttons
+            DisableForDevicesSpecialFunction(true);  // show "actions" (devices list: hide controls, hide clear/export devices buttons, etc) and disable buttons
 
             // "export" dialog
             ExportDevicesPopup.IsVisible = true;
@@ -529,7 +529,7 @@ namespace TowerOperator
                     }
 
                     ExportDevicesCancel.IsEnabled = true;
-                    DisableForDevicespecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
+                    DisableForDevicesSpecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
                 });
             });
         }
@@ -542,7 +542,7 @@ namespace TowerOperator
         {
             ExportDevicesPopup.IsVisible = false;
             NoLogicalDevicesMessageGrid.IsVisible = LogicalDevicesListScroll.IsVisible = DevicesButtonBar2.IsVisible = true;
-            DisableForDevicespecialFunction(false);
+            DisableForDevicesSpecialFunction(false);
         }
 
         #endregion Device Export
@@ -560,7 +560,7 @@ namespace TowerOperator
 
             // "import" dialog
             ImportDevicesPopup.IsVisible = false;
-            DisableForDevicespecialFunction(true);  // show "actions" (devices list: hide controls, hide clear/export devices buttons, etc) and disable buttons
+            DisableForDevicesSpecialFunction(true);  // show "actions" (devices list: hide controls, hide clear/export devices buttons, etc) and disable buttons
 
             ImportDevicesFileNameTextBox.Text = string.Empty;
             // The list of import files is fetched again each time the popup opens.
@@ -584,7 +584,7 @@ namespace TowerOperator
         {
             ImportDeviceMessage.Text = string.Empty;
 
-            DisableForDevicespecialFunction(true);  // show "actions" (devices list: hide controls, hide clear/export devices buttons, etc) and disable buttons
+            DisableForDevicesSpecialFunction(true);  // show "actions" (devices list: hide controls, hide clear/export devices buttons, etc) and disable buttons
 
             var file = DeviceImportFiles.SelectedItem as ImportFileVM;
             // A cleared selection empties the file name instead of leaving the previous name.
@@ -633,7 +633,7 @@ namespace TowerOperator
                     }
 
                     ImportDevicesCancel.IsEnabled = true;
-                    DisableForDevicespecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
+                    DisableForDevicesSpecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
                 });
             });
         }
@@ -644,10 +644,10 @@ namespace TowerOperator
         /// </summary>
         public void OnImportDevicesCancelClicked(object sender, EventArgs e)
         {
-            DisableForDevicespecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
+            DisableForDevicesSpecialFunction(false);  // hide "actions" (devices list: no longer controls, perhaps clear/export devices display)
             ImportDevicesPopup.IsVisible = false;
             LogicalDevicesListScroll.IsVisible = DevicesButtonBar2.IsVisible = NoLogicalDevicesMessageGrid.IsVisible = true;
-            DisableForDevicespecialFunction(false);
+            DisableForDevicesSpecialFunction(false);
         }
 
         #endregion Device Import
@@ -659,7 +659,7 @@ namespace TowerOperator
         /// Invoked when the user is busy and so the devices tab operation is doing something specfic and other tabs and the buttons.
         /// Also invoked when the user is finished when it will enable those things again.
         /// </summary>
-        private void DisableForDevicespecialFunction(bool isdisabled)
+        private void DisableForDevicesSpecialFunction(bool isdisabled)
         {
             // The tabs are locked whenever a devices popup is open, so the user cannot leave
             // mid-operation.
@@ -671,7 +671,7 @@ namespace TowerOperator
             // Delete and rename need a selected device, whatever the popup state.
             DeleteLogicalDevice.IsEnabled = RenameLogicalDevice.IsEnabled = !isdisabled && DevicesVM.DeviceSelected;
 
-            NewLogicalDevice.IsEnabled = ImportDevices.IsEnabled = AvailableControllersPicker.IsEnabled 
+            NewLogicalDevice.IsEnabled = ImportDevices.IsEnabled
                 = UnmapCapability.IsEnabled = ControlsList.IsEnabled = AvailableControllersPicker.IsEnabled
                 = LogicalDevicesList.IsEnabled = TestCapability.IsEnabled = !isdisabled;
         }
@@ -718,7 +718,7 @@ namespace TowerOperator
         /// </summary>
         private void SettingsVM_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            var wifiTimoutString = string.Empty;
+            var wifiTimeoutString = string.Empty;
 
             switch (e.PropertyName)
             {
@@ -754,11 +754,11 @@ namespace TowerOperator
                     AllowUnimpMapConnectPicker.SelectedIndex = SettingsVM.AllowUnimplementedMapConnect;
                     break;
                 case "WiFiTimeout":
-                    wifiTimoutString = SettingsVM.WiFiTimeout.ToString();
+                    wifiTimeoutString = SettingsVM.WiFiTimeout.ToString();
                     // The timeout is matched against the picker items as text. If no item equals
                     // it, SelectedItem becomes null, but the service timeout is still updated from
                     // the view model.
-                    WifiTimeoutPicker.SelectedItem = WifiTimeoutPicker.Items.FirstOrDefault(s => s == wifiTimoutString);
+                    WifiTimeoutPicker.SelectedItem = WifiTimeoutPicker.Items.FirstOrDefault(s => s == wifiTimeoutString);
                     Service.HttpTimeout = SettingsVM.WiFiTimeout;
                     break;
                 case "AllowDisconnectedPowerChange":

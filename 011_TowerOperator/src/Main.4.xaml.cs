@@ -25,7 +25,7 @@ namespace TowerOperator
             // Created lazily on first access; creating it also resets _editChanges to false.
             get
             {
-                if (_helpVM == null || _helpVM == null)
+                if (_helpVM == null)
                 {
                     var vm = new HelpVM(Service, Repository);
                     vm.UpdateView();
@@ -196,7 +196,7 @@ namespace TowerOperator
         {
             // The dialog is queued from a worker task and not awaited, because this override must
             // return synchronously.
-            Task doit = Task.Run(() =>
+            Task.Run(() =>
             {
                 DisplayAlertOnMainThread(Properties.Resources.AT_BACKBUTTON_TITLE, Properties.Resources.AT_BACKBUTTON_TEXT, Properties.Resources.AT_GENERAL_CONTINUE, Properties.Resources.AT_GENERAL_CANCEL,
                     () =>

@@ -17,7 +17,7 @@ namespace TowerOperator
         /// Matches a device by its category id against the selected category, which must not be
         /// null.
         /// </summary>
-        bool IsSelectedLogicalDevice(LogicalDeviceVM ld)
+        bool IsInSelectedCategory(LogicalDeviceVM ld)
         {
             // A category must be selected. With none, reading its id throws.
             if (ld.LogicalDeviceCategoryId == DevicesVM.SelectedLogicalDeviceCategory.LogicalDeviceCategoryId)
@@ -79,7 +79,7 @@ namespace TowerOperator
             DevicesLoadingMessage.IsVisible = false;
             // The grid is shown and the loading message hidden first, and only then are the
             // controls turned back on.
-            DisableForDevicespecialFunction(false);
+            DisableForDevicesSpecialFunction(false);
         }
 
         bool IsCurrentDeviceType(LogicalDeviceControlVM ldc)
@@ -807,13 +807,13 @@ namespace TowerOperator
             /// <summary>
             /// Holds the timeout text to compare against, for use as a predicate over strings.
             /// </summary>
-            public string wifiTimoutString;
+            public string wifiTimeoutString;
 
             /// <summary>
             /// Uses ordinal string equality. Two nulls match, and null never matches a non-null
             /// value.
             /// </summary>
-            internal bool MatchesWifiTimeout(string it) => it == wifiTimoutString;
+            internal bool MatchesWifiTimeout(string it) => it == wifiTimeoutString;
         }
 
         private sealed class ScanNetsContext

@@ -582,7 +582,7 @@ namespace TowerOperator
                             curValueLabel.SetValue(Grid.ColumnProperty, 1);
                             TuningsGrid.Children.Add(curValueLabel);
 
-                            var tuningEntry = new Entry { Text = tuning.NewValue, Margin = new Thickness(DefaultFineRotationAmount, 0) };
+                            var tuningEntry = new Entry { Text = tuning.NewValue, Margin = new Thickness(1, 0) };
                             // Two-way binding writes edits back into tuning.NewValue, which the
                             // apply-enable checks read.
                             var newValueBinding = new Binding { Source = tuning, Path = nameof(tuning.NewValue), Mode = BindingMode.TwoWay };
@@ -603,9 +603,9 @@ namespace TowerOperator
                 case "LogicalDevices":
                     LogicalDevicesList.ItemsSource = null;
                     // Shown sorted by display name; the selection is then looked up in the
-                    // unsorted list by IsSelectedLogicalDevice.
+                    // unsorted list by IsInSelectedCategory.
                     LogicalDevicesList.ItemsSource = DevicesVM.LogicalDevices.OrderBy(d => d.LogicalDeviceName).ToArray();
-                    LogicalDevicesList.SelectedItem = DevicesVM.LogicalDevices?.FirstOrDefault(IsSelectedLogicalDevice);
+                    LogicalDevicesList.SelectedItem = DevicesVM.LogicalDevices?.FirstOrDefault(IsInSelectedCategory);
                     break;
                 case "LogicalDeviceTypes":
                     // The first type is preselected so the picker never starts empty when types

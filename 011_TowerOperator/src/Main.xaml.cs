@@ -311,8 +311,7 @@ namespace TowerOperator
                 // fresh instance without the state of the one before.
                 if (_currentVM == null || !(_currentVM is DeviceTypesVM))
                 {
-                    var vm = new DeviceTypesVM(Service, Repository);
-                    _currentVM = vm;
+                    _currentVM = new DeviceTypesVM(Service, Repository);
                 }
 
                 return _currentVM as DeviceTypesVM;
@@ -463,7 +462,7 @@ namespace TowerOperator
             if (e.SelectedItem != null)
             {
                 //ctrl key sets sticky feature state
-                _stickyFeature = _controlDown ? true : false;
+                _stickyFeature = _controlDown;
 
                 _controlDown = false;
                 _shiftDown = false;
@@ -544,8 +543,7 @@ namespace TowerOperator
         {
             if (MapsVM.SelectedMap != null)
             {
-                int regionMapId = MapsVM.SelectedMap.RegionMapId;
-                SelectMapOnPicker(regionMapId);
+                SelectMapOnPicker(MapsVM.SelectedMap.RegionMapId);
             }
             else
             {
