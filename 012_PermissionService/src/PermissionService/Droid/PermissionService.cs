@@ -21,19 +21,19 @@ namespace PermissionService.Droid
             switch (permission)
             {
                 case Contract.Enum.Permission.AccessStorage:
-                    const string readPermission = Manifest.Permission.WriteExternalStorage;
+                    const string storagePermission = Manifest.Permission.WriteExternalStorage;
                     if (Build.VERSION.SdkInt >= BuildVersionCodes.M &&
-                        Application.Context.CheckSelfPermission(readPermission) !=
+                        Application.Context.CheckSelfPermission(storagePermission) !=
                         Android.Content.PM.Permission.Granted)
                     {
-                        if (Application.Context.CheckSelfPermission(readPermission) ==
+                        if (Application.Context.CheckSelfPermission(storagePermission) ==
                             Android.Content.PM.Permission.Granted)
                         {
                             return true;
                         }
 
                         //ask for permission, from the app's activity (the application context is not one)
-                        ActivityCompat.RequestPermissions((Activity)Xamarin.Forms.Forms.Context, new[] { readPermission }, 1);
+                        ActivityCompat.RequestPermissions((Activity)Xamarin.Forms.Forms.Context, new[] { storagePermission }, 1);
                     }
                     else
                     {
