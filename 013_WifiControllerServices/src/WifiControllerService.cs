@@ -40,7 +40,7 @@ namespace WifiControllerServices
             public bool Done { get; set; }
         }
 
-        private int _httpTimeout = 1000;
+        private int _httpTimeout = DefaultHttpTimeout;
         private const string SchemeStr = "http://";       
         private string _subnetString;
         private const int DefaultHttpTimeout = 1000;
@@ -325,7 +325,7 @@ namespace WifiControllerServices
 
                 lock (_locker)
                 {
-                    count = _queue.Count();
+                    count = _queue.Count;
                 }
 
                 // The worker sleeps only when the queue is empty. QueueTask signals the
@@ -356,9 +356,7 @@ namespace WifiControllerServices
                 // in an AggregateException, and the response status is not inspected.
                 Task.Run<HttpResponseMessage>(async () =>
                 {
-                    HttpResponseMessage response = await httpClient.SendAsync(requestMessage);
-
-                    return response;
+                    return await httpClient.SendAsync(requestMessage);
                 }).Wait();
             }
             catch (Exception ex)
@@ -367,8 +365,7 @@ namespace WifiControllerServices
             }
         }
 
-        public T GetController<T>(string path, string ipAddress) where T :
-            BaseJM
+        public T GetController<T>(string path, string ipAddress) where T : BaseJM
         {
             T result = null;
 
@@ -452,7 +449,7 @@ namespace WifiControllerServices
                 // A null value is ignored and the previous prefix stays in place.
                 if (value != null)
                 {
-                    string[] segments = value?.Split(new char[] { '.' });
+                    string[] segments = value.Split(new char[] { '.' });
 
                     if (segments.Length != 4)
                     {
